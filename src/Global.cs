@@ -75,35 +75,36 @@ namespace ZalvaRa
         }
 
         // CUSTOM DATA GUIDS
-        public static readonly Guid patternGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecPattern"));
+        public static readonly Guid patternGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecPattern".PadRight(16)));
 
         /// <summary>
-        /// These keys locate the custom data saved in projects. Changing the text that builds a key
-        /// stops existing projects from finding their stored values.
+        /// These keys locate the custom data saved in projects. Each key is built from the UTF-8
+        /// bytes of its text, padded with spaces to the 16 bytes a Guid takes. Changing the text
+        /// that builds a key stops existing projects from finding their stored values.
         /// </summary>
-        public static readonly Guid rowsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Rows Y"));
+        public static readonly Guid rowsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Rows Y".PadRight(16)));
 
-        public static readonly Guid columnsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Cols X"));
+        public static readonly Guid columnsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Cols X".PadRight(16)));
 
-        public static readonly Guid factorGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Factor"));
+        public static readonly Guid factorGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Factor".PadRight(16)));
 
-        public static readonly Guid thisRowGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecThisRow"));
+        public static readonly Guid thisRowGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecThisRow".PadRight(16)));
 
-        public static readonly Guid thisColumnGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecThisCol"));
+        public static readonly Guid thisColumnGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecThisCol".PadRight(16)));
 
-        public static readonly Guid validTrackGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Valid "));
+        public static readonly Guid validTrackGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Valid ".PadRight(16)));
 
-        public static readonly Guid threeDimTrackGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec3DValid"));
+        public static readonly Guid threeDimTrackGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec3DValid".PadRight(16)));
 
-        public static readonly Guid extendTrackGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Extend"));
+        public static readonly Guid extendTrackGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Extend".PadRight(16)));
 
-        public static readonly Guid fxGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecFXTrack"));
+        public static readonly Guid fxGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecFXTrack".PadRight(16)));
 
-        public static readonly Guid effectsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecEffects"));
+        public static readonly Guid effectsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecEffects".PadRight(16)));
 
-        public static readonly Guid presetsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecPresets"));
+        public static readonly Guid presetsGuid = new Guid(Encoding.UTF8.GetBytes("LanroTecPresets".PadRight(16)));
 
-        public static readonly Guid colorGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Colors"));
+        public static readonly Guid colorGuid = new Guid(Encoding.UTF8.GetBytes("LanroTec Colors".PadRight(16)));
 
         // GLOBAL VARIABLES
 

@@ -382,16 +382,16 @@ namespace ZalvaRa
                     {
                         switch (copyMode)
                         {
-                            case CopyMode.Add: //ADD
+                            case CopyMode.AddToExistingChain: //ADD
                                 CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, selectedEffects);
                                 break;
-                            case CopyMode.Update: // UPDATE
+                            case CopyMode.AddReplaceLastEffectInEachChain: // UPDATE
                                 // Update removes only the unselected effects and keeps AMT_
                                 // presets, then copies every effect again without keyframes.
                                 RemoveEffectsFromVideoEvent(event_video, blackList, true);
                                 CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, false);
                                 break;
-                            case CopyMode.Replace: // REPLACE
+                            case CopyMode.ReplaceEffectChain: // REPLACE
                                 // Replace removes every effect not on the selected list, except
                                 // AMT_ presets, before copying.
                                 RemoveEffectsFromVideoEvent(event_video, true, selectedEffects);
@@ -823,13 +823,19 @@ namespace ZalvaRa
         {
             Marker,
             Region,
-            Selection
+            Selection,
+            MARKER = Marker,
+            REGION = Region,
+            SELECTION = Selection
         }
         public enum CopyMode
         {
             Add,
             Update,
-            Replace
+            Replace,
+            AddToExistingChain = Add,
+            AddReplaceLastEffectInEachChain = Update,
+            ReplaceEffectChain = Replace
         }
         public static void ScaleVideoForExtendedDisplay(VideoEvent videoEvent, VideoEvent current_event, int index)
         {

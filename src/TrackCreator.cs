@@ -41,11 +41,11 @@ namespace ZalvaRa
             // Index 0 is the project width and index 1 the height. All later position and scale
             // maths expects this order.
             Global.ProjectSettings = new int[2] { myVegas.Project.Video.Width, myVegas.Project.Video.Height };
-            object[] parsedValues = new object[8];
+            object[] parsedValues = new object[14];
             FormTrackCreator form = new FormTrackCreator();
             Form addForm = form.CreateForm(FormTrackCreator.WantsForm.All);
-            // The form result only decides whether the values are copied. If it returns false,
-            // every slot of parsedValues stays null.
+            // OK fills all 14 slots and builds the Grid from the four typed values. Cancel sets
+            // only the shortcut flag, so Run returns and nothing is built.
             bool wantsForm = form.ParseTemporaryForm();
             if (wantsForm)
             {
@@ -59,8 +59,15 @@ namespace ZalvaRa
                 parsedValues[5] = false;
                 parsedValues[6] = false;
                 parsedValues[7] = form.spaceForSubtitlesTextBoxTemp.Text;
+                parsedValues[8] = Pattern.Grid.ToString();
+                parsedValues[9] = false;
+                parsedValues[10] = 0;
+                parsedValues[11] = 0;
+                parsedValues[12] = Corner.Rectangle.ToString();
+                parsedValues[13] = false;
                 addForm.Dispose();
             }
+            else { parsedValues[0] = true; }
             // All track changes made by Run fall inside this one undo block, so a single undo
             // removes the whole layout.
             using (UndoBlock undo = new UndoBlock("Lanrotec Create Tracks (shortcut)"))

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using ScriptPortal.Vegas;
 using ZalvaRa;
 
-public class ZalvaRa : ICustomCommandModule
+public class ZalvaRaModule : ICustomCommandModule
 {
     protected Vegas myVegas = null;
 
