@@ -378,6 +378,14 @@ namespace ZalvaRa
 
         private void BDeleteKeyframes_Click(object sender, EventArgs e)
         {
+            // The target combo picks the tracks as Animate Tracks would; index 0 of the delete
+            // combo is "In Selection" and index 1 "Whole Timeline".
+            using (new UndoBlock("Lanrotec Delete Keyframes"))
+            {
+                TrackAnimator.DeleteKeyframes(
+                    (TrackAnimator.AnimationTarget)this.comboAnimationTarget.SelectedIndex,
+                    this.comboDeleteKeyframes.SelectedIndex == 0);
+            }
         }
 
         private void BAnimateTracks_Click(object sender, EventArgs e)

@@ -427,6 +427,9 @@ namespace ZalvaRa
             VideoTrack trackToTest = Vegas.Project.Tracks[index] as VideoTrack;
             while (trackToTest.CompositeNestingLevel > searchedLevel)
             {
+                // A family that ends the project ends at its last track.
+                if (index == Vegas.Project.Tracks.Count - 1)
+                    return index;
                 index++;
                 while (!Vegas.Project.Tracks[index].IsVideo())
                 {

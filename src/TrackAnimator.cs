@@ -134,39 +134,7 @@ namespace ZalvaRa
                 }
 
                 List<VideoEvent> affectedEvents = new List<VideoEvent>();
-                List<VideoTrack> affectedTracks = new List<VideoTrack>();
-
-                switch (animationTarget)
-                {
-                    case AnimationTarget.TrackGroup:
-                        foreach (VideoTrack selectedTrack in validTracks)
-                        {
-                            // Tracks already gathered from an earlier group are skipped, so a
-                            // group is not scanned twice.
-                            if (affectedTracks.Contains(selectedTrack))
-                            {
-                                continue;
-                            }
-                            TrackGroup trackGroup = vegas.Project.GetTrackGroupOfTrack(selectedTrack.Index);
-
-                            // get a List of all video tracks in the group
-                            foreach (Track track in trackGroup)
-                            {
-                                // Only video tracks marked with the valid-track flag are animated;
-                                // other tracks in the group are ignored.
-                                if (track.IsVideo() && 
-                                    Convert.ToBoolean(track.CustomData.GetObject(Global.validTrackGuid)))
-                                {
-                                    affectedTracks.Add(track as VideoTrack);
-                                }
-                            }
-                        }
-                        
-                        break;
-                    case AnimationTarget.Selected:
-                        
-                        break;
-                }
+                List<VideoTrack> affectedTracks = GetTargetTracks(animationTarget, validTracks, localSelectedVideoMedia);
 
                 // Markers animation
                 Timecode loopStart = vegas.Transport.LoopRegionStart;
@@ -371,6 +339,121 @@ namespace ZalvaRa
                     "\nPlease inform me at: support@example.example \n\n" + e.Message);
             }
             Global.Vegas.UpdateUI();
+        }
+
+        /// <summary>
+        /// The video tracks that the animation target stands for: the valid tracks of each
+        /// selected video's track group, the tracks of the selected videos, or every video track
+        /// holding an event of a selected video's media.
+        /// </summary>
+        public static List<VideoTrack> GetTargetTracks(
+            AnimationTarget animationTarget,
+            List<VideoTrack> validTracks,
+            List<VideoEvent> selectedEvents)
+        {
+            Vegas vegas = Global.Vegas;
+            List<VideoTrack> affectedTracks = new List<VideoTrack>();
+
+            switch (animationTarget)
+            {
+                case AnimationTarget.TrackGroup:
+                    foreach (VideoTrack selectedTrack in validTracks)
+                    {
+                        // Tracks already gathered from an earlier group are skipped, so a
+                        // group is not scanned twice.
+                        if (affectedTracks.Contains(selectedTrack))
+                        {
+                            continue;
+                        }
+                        TrackGroup trackGroup = vegas.Project.GetTrackGroupOfTrack(selectedTrack.Index);
+
+                        // get a List of all video tracks in the group
+                        foreach (Track track in trackGroup)
+                        {
+                            // Only video tracks marked with the valid-track flag are animated;
+                            // other tracks in the group are ignored.
+                            if (track.IsVideo() && 
+                                Convert.ToBoolean(track.CustomData.GetObject(Global.validTrackGuid)))
+                            {
+                                affectedTracks.Add(track as VideoTrack);
+                            }
+                        }
+                    }
+                    
+                    break;
+                case AnimationTarget.Selected:
+                    affectedTracks.AddRange(validTracks);
+                    break;
+                case AnimationTarget.SelectedMedia:
+                    // Every video track holding an event of a selected video's media.
+                    List<Media> selectedMedia = Global.GetMediaList(selectedEvents);
+                    foreach (Track track in vegas.Project.Tracks)
+                    {
+                        if (!track.IsVideo()) { continue; }
+                        foreach (VideoEvent videoEvent in track.Events)
+                        {
+                            if (selectedMedia.Contains(videoEvent.ActiveTake.Media))
+                            {
+                                affectedTracks.Add(track as VideoTrack);
+                                break;
+                            }
+                        }
+                    }
+                    break;
+            }
+            return affectedTracks;
+        }
+
+        /// <summary>
+        /// Removes what the animation added on the tracks that Animate Tracks would target: the
+        /// track-motion keyframes after the first (keyframe 0 holds the resting size and position
+        /// and stays) and the points of the Fade envelope. With inSelection only those whose time
+        /// lies inside a selected video's span are removed.
+        /// </summary>
+        public static void DeleteKeyframes(AnimationTarget animationTarget, bool inSelection)
+        {
+            try
+            {
+                List<VideoEvent> selectedEvents = Global.GetSelectedVideoEvents();
+                List<VideoTrack> targetTracks = GetTargetTracks(
+                    animationTarget,
+                    Global.GetListOfTracksWithSelectedVideos(),
+                    selectedEvents);
+
+                foreach (VideoTrack track in targetTracks)
+                {
+                    for (int i = track.TrackMotion.MotionKeyframes.Count - 1; i > 0; i--)
+                    {
+                        TrackMotionKeyframe keyframe = track.TrackMotion.MotionKeyframes[i];
+                        if (!inSelection || IsInSelectedSpan(keyframe.Position, selectedEvents))
+                        {
+                            track.TrackMotion.MotionKeyframes.Remove(keyframe);
+                        }
+                    }
+                    Envelope fadeEnvelope = track.Envelopes.FindByType(EnvelopeType.Fade);
+                    if (fadeEnvelope == null) { continue; }
+                    for (int i = fadeEnvelope.Points.Count - 1; i >= 0; i--)
+                    {
+                        EnvelopePoint point = fadeEnvelope.Points[i];
+                        if (!inSelection || IsInSelectedSpan(point.X, selectedEvents))
+                        {
+                            fadeEnvelope.Points.Remove(point);
+                        }
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                MessageBox.Show(
+                    "Catcher caught an Error. \n " +
+                    "\nPlease inform me at: support@example.example \n\n" + e.Message);
+            }
+            Global.Vegas.UpdateUI();
+        }
+
+        private static bool IsInSelectedSpan(Timecode time, List<VideoEvent> selectedEvents)
+        {
+            return selectedEvents.Exists(videoEvent => time >= videoEvent.Start && time <= videoEvent.End);
         }
 
         public static void CreateGroupAnimation(

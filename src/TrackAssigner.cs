@@ -63,9 +63,9 @@ namespace ZalvaRa
 
                 bool wantsAllSelectedTracks = false;
 
-                // A group count equal to the project's track count means "use every selected video
-                // track"; any other value indexes into TrackGroups.
-                if (amountGroups == vegas.Project.Tracks.Count) { wantsAllSelectedTracks = true; }
+                // The entry after the last group, whose index equals the number of track groups,
+                // means "use every selected video track"; any other value indexes into TrackGroups.
+                if (amountGroups == vegas.Project.TrackGroups.Count) { wantsAllSelectedTracks = true; }
 
                 if (Global.Debug) { MessageBox.Show("set parsedValues, getting selected tracks"); }
 

@@ -52,6 +52,51 @@ namespace ZalvaRa.Tests
             return Field<Panel[]>(Module, "panelGroup").Single(panel => panel.Visible);
         }
 
+        /// <summary>The Track Creator tab's form, shown.</summary>
+        public FormTrackCreator TrackCreatorForm()
+        {
+            return Find<FormTrackCreator>(Tab("Track Creator"), form => true);
+        }
+
+        /// <summary>
+        /// Builds tracks through the Track Creator tab as a user would: types the dividers and
+        /// border, ticks Grid when no pattern is named, else picks the pattern (and corner), and
+        /// clicks Create Tracks. Returns the group the run made.
+        /// </summary>
+        public TrackGroup CreateTracks(int columns, int rows, int border, string pattern = null, string corner = "Rectangle")
+        {
+            FormTrackCreator form = TrackCreatorForm();
+            Field<TextBox>(form, "xTextBox").Text = columns.ToString();
+            Field<TextBox>(form, "yTextBox").Text = rows.ToString();
+            Field<TextBox>(form, "borderTextBox").Text = border.ToString();
+            Field<CheckBox>(form, "gridCheckBox").Checked = pattern == null;
+            Field<ComboBox>(form, "patternComboBox").SelectedItem = pattern ?? "Grid";
+            Field<ComboBox>(form, "cornerComboBox").SelectedItem = corner;
+            Click(Field<Button>(form, "bCreateTracks"));
+            return Project.TrackGroups[Project.TrackGroups.Count - 1];
+        }
+
+        /// <summary>The tile tracks of a group, in project order.</summary>
+        public static List<VideoTrack> Tiles(TrackGroup group)
+        {
+            return group.OfType<VideoTrack>().Where(track => track.CompositeNestingLevel == 1).ToList();
+        }
+
+        /// <summary>
+        /// Adds a source track at the end of the project holding one event of a new media for
+        /// each (start, length) pair in milliseconds, and returns the track.
+        /// </summary>
+        public VideoTrack AddSourceTrack(string mediaName, params double[] startsAndLengths)
+        {
+            VideoTrack track = new VideoTrack(Project, Project.Tracks.Count, mediaName);
+            Project.Tracks.Add(track);
+            Media media = new Media(mediaName + ".mp4");
+            for (int i = 0; i < startsAndLengths.Length; i += 2)
+                track.AddVideoEvent(Timecode.FromMilliseconds(startsAndLengths[i]), Timecode.FromMilliseconds(startsAndLengths[i + 1]))
+                    .AddTake(media.GetVideoStreamByIndex(0));
+            return track;
+        }
+
         public void Dispose()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
