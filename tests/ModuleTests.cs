@@ -32,5 +32,30 @@ namespace ZalvaRa.Tests
                 Assert.Single(Application.OpenForms.Cast<Form>(), form => form.Controls.OfType<DockableControl>().Any());
             }
         }
+
+        [Fact]
+        public void AssignerAndAnimatorShortcutsShowTheirMessage()
+        {
+            using (Host host = new Host())
+            {
+                Assert.Equal(new[] { "You have invoked Track Assigner" },
+                    Host.Answering(() => host.Command("LanroTec Track Assigner").RaiseInvoked()));
+                Assert.Equal(new[] { "You have invoked TrackAnimator" },
+                    Host.Answering(() => host.Command("LanroTec Track Animator").RaiseInvoked()));
+            }
+        }
+
+        [Fact]
+        public void HelpTabShowsTheHelpText()
+        {
+            using (Host host = new Host())
+            {
+                host.OpenDock();
+                Control help = host.Tab("Help");
+                Label text = Host.Find<Label>(help, label => label.Text.StartsWith("LanroTec Multitrack Tool"));
+                Assert.Contains("Track Creator", text.Text);
+                Assert.True(text.Visible);
+            }
+        }
     }
 }

@@ -39,13 +39,17 @@ namespace ScriptPortal.Vegas
         {
         }
 
-        /// <summary>Shows the dock in a window of its own, DefaultFloatingSize large.</summary>
+        /// <summary>
+        /// Shows the dock in a window of its own, DefaultFloatingSize large but never smaller
+        /// than the dock's MinimumSize.
+        /// </summary>
         public void LoadDockView(DockableControl dock)
         {
             Form window = new Form
             {
                 Text = dock.DisplayTitle,
-                ClientSize = dock.DefaultFloatingSize,
+                ClientSize = new Size(Math.Max(dock.DefaultFloatingSize.Width, dock.MinimumSize.Width),
+                    Math.Max(dock.DefaultFloatingSize.Height, dock.MinimumSize.Height)),
             };
             dock.Dock = DockStyle.Fill;
             window.Controls.Add(dock);
