@@ -129,7 +129,7 @@ namespace ZalvaRa
             seperator.Dock = DockStyle.None;
 
             this.ColumnCount = 9;
-            this.RowCount = 10;
+            this.RowCount = 11;
             this.Padding = new Padding(5);
 
             this.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 1F));
@@ -145,14 +145,15 @@ namespace ZalvaRa
 
             this.RowStyles.Add(new RowStyle(SizeType.Absolute, 5F));  //0
             this.RowStyles.Add(new RowStyle(SizeType.Absolute, 30F)); //1
-            this.RowStyles.Add(new RowStyle(SizeType.AutoSize));      //2
-            this.RowStyles.Add(new RowStyle(SizeType.AutoSize));      //3
-            this.RowStyles.Add(new RowStyle(SizeType.AutoSize));      //4
-            this.RowStyles.Add(new RowStyle(SizeType.AutoSize));      //5
-            this.RowStyles.Add(new RowStyle(SizeType.AutoSize));      //6
+            this.RowStyles.Add(new RowStyle(SizeType.Absolute, 35F)); //2
+            this.RowStyles.Add(new RowStyle(SizeType.Absolute, 35F)); //3
+            this.RowStyles.Add(new RowStyle(SizeType.Absolute, 35F)); //4
+            this.RowStyles.Add(new RowStyle(SizeType.Absolute, 35F)); //5
+            this.RowStyles.Add(new RowStyle(SizeType.Absolute, 35F)); //6
             this.RowStyles.Add(new RowStyle(SizeType.Absolute, 10F)); //7
             this.RowStyles.Add(new RowStyle(SizeType.Absolute, 30F)); //8
             this.RowStyles.Add(new RowStyle(SizeType.Absolute, 60F)); //9
+            this.RowStyles.Add(new RowStyle(SizeType.Percent, 100F)); //10
 
             this.Controls.Add(sectionLabelLayout, 1, 1);
             this.SetColumnSpan(sectionLabelLayout, 4);
