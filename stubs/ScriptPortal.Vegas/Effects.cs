@@ -262,8 +262,7 @@ namespace ScriptPortal.Vegas
                 existing.Value = value;
                 return;
             }
-            int index = keyframes.List.FindIndex(keyframe => keyframe.Time > time);
-            keyframes.List.Insert(index < 0 ? keyframes.Count : index, new TKeyframe { Time = time, Value = value });
+            keyframes.List.InsertInOrder(new TKeyframe { Time = time, Value = value }, keyframe => keyframe.Time);
         }
 
         public T GetValueAtTime(Timecode time)

@@ -178,8 +178,7 @@ namespace ScriptPortal.Vegas
 
         public void Add(VideoMotionKeyframe keyframe)
         {
-            int index = list.FindIndex(other => other.Position > keyframe.Position);
-            list.Insert(index < 0 ? list.Count : index, keyframe);
+            list.InsertInOrder(keyframe, other => other.Position);
         }
 
         /// <summary>Leaves one keyframe at the start, reset to the full frame.</summary>

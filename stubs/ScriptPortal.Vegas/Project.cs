@@ -190,24 +190,27 @@ namespace ScriptPortal.Vegas
         public Timecode Position { get; set; }
     }
 
-    /// <summary>Markers kept in position order.</summary>
-    public class Markers : IEnumerable<Marker>
+    /// <summary>Markers or regions kept in position order.</summary>
+    public class PositionList<T> : IEnumerable<T> where T : Marker
     {
-        readonly List<Marker> list = new List<Marker>();
+        readonly List<T> list = new List<T>();
 
         public int Count { get { return list.Count; } }
 
-        public Marker this[int index] { get { return list[index]; } }
+        public T this[int index] { get { return list[index]; } }
 
-        public void Add(Marker marker)
+        public void Add(T item)
         {
-            int index = list.FindIndex(other => other.Position > marker.Position);
-            list.Insert(index < 0 ? list.Count : index, marker);
+            list.InsertInOrder(item, other => other.Position);
         }
 
-        public IEnumerator<Marker> GetEnumerator() { return list.GetEnumerator(); }
+        public IEnumerator<T> GetEnumerator() { return list.GetEnumerator(); }
 
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public class Markers : PositionList<Marker>
+    {
     }
 
     public class Region : Marker
@@ -222,24 +225,8 @@ namespace ScriptPortal.Vegas
         public Timecode End { get { return Position + Length; } }
     }
 
-    /// <summary>Regions kept in position order.</summary>
-    public class Regions : IEnumerable<Region>
+    public class Regions : PositionList<Region>
     {
-        readonly List<Region> list = new List<Region>();
-
-        public int Count { get { return list.Count; } }
-
-        public Region this[int index] { get { return list[index]; } }
-
-        public void Add(Region region)
-        {
-            int index = list.FindIndex(other => other.Position > region.Position);
-            list.Insert(index < 0 ? list.Count : index, region);
-        }
-
-        public IEnumerator<Region> GetEnumerator() { return list.GetEnumerator(); }
-
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class MediaPool : IEnumerable<Media>

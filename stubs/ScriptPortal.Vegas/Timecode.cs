@@ -1,6 +1,7 @@
 // Stand-in for the video editor's scripting API (ScriptPortal.Vegas): a time value in
 // milliseconds, written from the calls that the extension makes. Not the editor's own code.
 using System;
+using System.Collections.Generic;
 
 namespace ScriptPortal.Vegas
 {
@@ -59,6 +60,16 @@ namespace ScriptPortal.Vegas
         public override string ToString()
         {
             return milliseconds.ToString(System.Globalization.CultureInfo.InvariantCulture) + " ms";
+        }
+    }
+
+    static class TimeOrder
+    {
+        /// <summary>Inserts item after every element whose time is not later than its own.</summary>
+        internal static void InsertInOrder<T>(this List<T> list, T item, Func<T, Timecode> time)
+        {
+            int index = list.FindIndex(other => time(other) > time(item));
+            list.Insert(index < 0 ? list.Count : index, item);
         }
     }
 }

@@ -138,8 +138,7 @@ namespace ScriptPortal.Vegas
         internal void Add(TrackEvent trackEvent)
         {
             trackEvent.Track = track;
-            int index = list.FindIndex(other => other.Start > trackEvent.Start);
-            list.Insert(index < 0 ? list.Count : index, trackEvent);
+            list.InsertInOrder(trackEvent, other => other.Start);
         }
 
         /// <summary>Puts a moved event back in its place in start order.</summary>
@@ -215,8 +214,7 @@ namespace ScriptPortal.Vegas
 
         internal void Insert(TrackMotionKeyframe keyframe)
         {
-            int index = list.FindIndex(other => other.Position > keyframe.Position);
-            list.Insert(index < 0 ? list.Count : index, keyframe);
+            list.InsertInOrder(keyframe, other => other.Position);
         }
 
         public void Remove(TrackMotionKeyframe keyframe)
@@ -384,8 +382,7 @@ namespace ScriptPortal.Vegas
         public void Add(EnvelopePoint point)
         {
             list.RemoveAll(other => other.X == point.X);
-            int index = list.FindIndex(other => other.X > point.X);
-            list.Insert(index < 0 ? list.Count : index, point);
+            list.InsertInOrder(point, other => other.X);
         }
 
         public void Remove(EnvelopePoint point)
