@@ -16,7 +16,7 @@ namespace ZalvaRa.Tests
             {
                 List<VideoTrack> tiles = Group(host, new Media("a.mp4"), null, 2000);
                 tiles[0].Events[1].Selected = true;
-                FormTrackAnimator form = Form(host);
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
                 Host.Field<TrackBar>(form, "amplitudeTrackBar").Value = 8;
                 Host.Field<TrackBar>(form, "movingSpeedTrackBar").Value = 2;
                 Host.Field<TrackBar>(form, "animationSpeedTrackBar").Value = 8;
@@ -49,7 +49,7 @@ namespace ZalvaRa.Tests
                 host.Project.Tracks.Add(outside);
                 outside.AddVideoEvent(Timecode.FromMilliseconds(2000), Timecode.FromMilliseconds(4000)).AddTake(a.GetVideoStreamByIndex(0));
                 tiles[1].Events[1].Selected = true;
-                FormTrackAnimator form = Form(host);
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
 
                 Host.Field<ComboBox>(form, "comboAnimationTarget").SelectedIndex = 1;
                 Assert.Empty(Animate(host, TrackAnimator.AnimationType.Pulse, 4000));
@@ -119,7 +119,7 @@ namespace ZalvaRa.Tests
                     Assert.Empty(Animate(host, TrackAnimator.AnimationType.FlashBang, cursor));
                 }
                 Assert.All(tiles, tile => Assert.Equal(9, tile.TrackMotion.MotionKeyframes.Count));
-                FormTrackAnimator form = Form(host);
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
 
                 Assert.Empty(Host.Answering(() => Host.Click(Host.Field<Button>(form, "bDeleteKeyframes"))));
 
@@ -156,7 +156,7 @@ namespace ZalvaRa.Tests
                     host.Project.Markers.Add(new Marker(Timecode.FromMilliseconds(position)));
                 host.Vegas.Transport.LoopRegionStart = Timecode.FromMilliseconds(3000);
                 host.Vegas.Transport.LoopRegionLength = Timecode.FromMilliseconds(8000);
-                FormTrackAnimator form = Form(host);
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
                 Host.Click(Host.Field<RadioButton>(form, "rb0"));
                 CheckBox mode = Host.Field<CheckBox>(form, "animationModeCheckBox");
 
@@ -179,7 +179,7 @@ namespace ZalvaRa.Tests
             {
                 List<VideoTrack> tiles = Group(host, new Media("a.mp4"), null, 2000, 6000);
                 tiles[0].Events[1].Selected = true;
-                FormTrackAnimator form = Form(host);
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
                 CheckBox compositing = Host.Field<CheckBox>(form, "compositingModeCheckBox");
                 Host.Click(compositing);
                 Assert.Equal("Use compositing", compositing.Text);
@@ -218,14 +218,9 @@ namespace ZalvaRa.Tests
             return tiles;
         }
 
-        static FormTrackAnimator Form(Host host)
-        {
-            return Host.Find<FormTrackAnimator>(host.Tab("Animate"), form => true);
-        }
-
         static List<string> Animate(Host host, TrackAnimator.AnimationType type, double cursor, DialogResult answer = DialogResult.OK)
         {
-            FormTrackAnimator form = Form(host);
+            FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
             host.Vegas.Transport.CursorPosition = Timecode.FromMilliseconds(cursor);
             Host.Field<ListBox>(form, "animationTypeListBox").SelectedIndex = (int)type;
             return Host.Answering(() => Host.Click(Host.Field<Button>(form, "bAnimateTracks")), answer);

@@ -14,11 +14,6 @@ namespace ZalvaRa.Tests
             return (ListBox)typeof(FormTrackAssigner).GetField("trackListBox", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         }
 
-        static FormTrackAssigner Assigner(Host host)
-        {
-            return Host.Find<FormTrackAssigner>(host.Tab("Assign"), form => true);
-        }
-
         static List<string> Assign(FormTrackAssigner form)
         {
             return Host.Answering(() => Host.Click(Host.Field<Button>(form, "bAssignTracks")));
@@ -85,7 +80,7 @@ namespace ZalvaRa.Tests
                     host.Project.Markers.Add(new Marker(Timecode.FromMilliseconds(ms)));
                 host.Vegas.Transport.CursorPosition = Timecode.FromMilliseconds(5000);
 
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                 Assert.Equal("in order", Host.Field<CheckBox>(form, "randCheckBox").Text);
                 Assert.Empty(Assign(form));
 
@@ -128,7 +123,7 @@ namespace ZalvaRa.Tests
                 host.Project.Regions.Add(new Region(Timecode.FromMilliseconds(6000), Timecode.FromMilliseconds(4000)));
                 host.Vegas.Transport.CursorPosition = Timecode.FromMilliseconds(7000);
 
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                 CheckBox rand = Host.Field<CheckBox>(form, "randCheckBox");
                 Host.Click(rand);
                 Assert.Equal("random", rand.Text);
@@ -164,7 +159,7 @@ namespace ZalvaRa.Tests
                 host.Vegas.Transport.LoopRegionStart = Timecode.FromMilliseconds(3000);
                 host.Vegas.Transport.LoopRegionLength = Timecode.FromMilliseconds(4000);
 
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                 TrackList().SelectedIndex = TrackList().Items.Count - 1;
                 Host.Click(Host.Field<RadioButton>(form, "cutBySelection"));
                 Host.Click(Host.Field<CheckBox>(form, "compositingModeCheckBox"));
@@ -191,7 +186,7 @@ namespace ZalvaRa.Tests
                 host.Project.Markers.Add(new Marker(Timecode.FromMilliseconds(3000)));
                 host.Project.Regions.Add(new Region(Timecode.FromMilliseconds(1000), Timecode.FromMilliseconds(1000)));
                 host.Vegas.Transport.CursorPosition = Timecode.FromMilliseconds(5000);
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
 
                 tiles[0].Events[0].Selected = true;
                 Assert.Equal(new[] { "There are selected events in the targeted TrackGroup or track selection. \n\nAborting..." }, Assign(form));
@@ -221,7 +216,7 @@ namespace ZalvaRa.Tests
                     CheckBox debug = Host.Find<ThemedCheckBox>(host.Tab("Tools"), box => box.Text == "Debug Mode");
                     debug.Checked = true;
                     Assert.True(Global.Debug);
-                    FormTrackAssigner form = Assigner(host);
+                    FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                     Host.Click(Host.Field<RadioButton>(form, "cutBySelection"));
                     Assert.Equal("Entered TrackAssigner.Run()", Assign(form).First());
                     debug.Checked = false;

@@ -52,10 +52,10 @@ namespace ZalvaRa.Tests
             return Field<Panel[]>(Module, "panelGroup").Single(panel => panel.Visible);
         }
 
-        /// <summary>The Track Creator tab's form, shown.</summary>
-        public FormTrackCreator TrackCreatorForm()
+        /// <summary>Shows the tab with that button text and returns its form.</summary>
+        public T TabForm<T>(string tab) where T : Control
         {
-            return Find<FormTrackCreator>(Tab("Track Creator"), form => true);
+            return Find<T>(Tab(tab), form => true);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace ZalvaRa.Tests
         /// </summary>
         public TrackGroup CreateTracks(int columns, int rows, int border, string pattern = null, string corner = "Rectangle")
         {
-            FormTrackCreator form = TrackCreatorForm();
+            FormTrackCreator form = TabForm<FormTrackCreator>("Track Creator");
             Field<TextBox>(form, "xTextBox").Text = columns.ToString();
             Field<TextBox>(form, "yTextBox").Text = rows.ToString();
             Field<TextBox>(form, "borderTextBox").Text = border.ToString();

@@ -24,7 +24,7 @@ namespace ZalvaRa.Tests
                 Put(tiles[2], c, 2000).Selected = true;
                 Put(tiles[3], b, 6000);
                 Put(others[0], b, 2000);
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                 CheckBox whole = Host.Field<CheckBox>(form, "wholeTrackCheckBox");
                 Assert.Equal("at selection", whole.Text);
                 Assert.False(whole.Checked);
@@ -64,7 +64,7 @@ namespace ZalvaRa.Tests
                 VideoEvent later = Put(tiles[2], a, 8000), otherMedia = Put(tiles[3], b, 2000), otherGroup = Put(others[0], a, 2000);
                 string untouched = Motion(otherMedia);
 
-                Host.Click(Host.Field<Button>(Assigner(host), "bCopyMediaMotion"));
+                Host.Click(Host.Field<Button>(host.TabForm<FormTrackAssigner>("Assign"), "bCopyMediaMotion"));
 
                 Assert.Equal(Motion(source), Motion(sameStart));
                 Assert.Equal(Motion(source), Motion(later));
@@ -80,7 +80,7 @@ namespace ZalvaRa.Tests
             {
                 host.OpenDock();
                 VideoEvent[] events = EffectsProject(host);
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                 string before = Chains(events);
                 Assert.Equal(new[] { "Add Effects to all of same Media | Whitelist - Selected will be added: | VEGAS Soft Contrast, Test Blur, Masking" }, Dialog(form, DialogResult.Cancel, 0, 1));
                 Assert.Equal(before, Chains(events));
@@ -105,7 +105,7 @@ namespace ZalvaRa.Tests
             {
                 host.OpenDock();
                 VideoEvent[] events = EffectsProject(host);
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
                 Host.Field<ComboBox>(form, "comboCopyMediaEffects").SelectedIndex = mode;
 
                 Assert.StartsWith(title + " | Blacklist", Assert.Single(Dialog(form, DialogResult.OK, 0)));
@@ -127,7 +127,7 @@ namespace ZalvaRa.Tests
                 first.Effects.AddEffect(host.Vegas.VideoFX.FindChildByName("VEGAS Soft Contrast"));
                 VideoEvent later = Put(tiles[2], a, 6000), otherMedia = Put(tiles[3], b, 2000), bSource = Put(Host.Tiles(otherGroup)[0], b, 2000);
                 int trackCount = host.Project.Tracks.Count;
-                FormTrackAssigner form = Assigner(host);
+                FormTrackAssigner form = host.TabForm<FormTrackAssigner>("Assign");
 
                 Assert.Equal(new[] { "No Events Selected. Aborting..." }, Host.Answering(() => Host.Click(Host.Field<Button>(form, "bExtend1"))));
 
@@ -175,11 +175,6 @@ namespace ZalvaRa.Tests
                 Assert.Equal(trackCount, host.Project.Tracks.Count);
                 Assert.DoesNotContain(host.Project.Tracks, track => track.CustomData.GetObject(Global.extendTrackGuid) != null);
             }
-        }
-
-        static FormTrackAssigner Assigner(Host host)
-        {
-            return Host.Find<FormTrackAssigner>(host.Tab("Assign"), form => true);
         }
 
         static VideoEvent Put(VideoTrack track, Media media, double startMs)

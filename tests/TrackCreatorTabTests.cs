@@ -77,7 +77,7 @@ namespace ZalvaRa.Tests
             using (Host host = new Host())
             {
                 host.OpenDock();
-                FormTrackCreator form = host.TrackCreatorForm();
+                FormTrackCreator form = host.TabForm<FormTrackCreator>("Track Creator");
                 List<VideoTrack> plain = Host.Tiles(host.CreateTracks(4, 3, 10, "Brickwall"));
                 Host.Field<TextBox>(form, "slotXTextBox").Text = "2";
                 Host.Field<TextBox>(form, "slotYTextBox").Text = "-1";
@@ -109,7 +109,7 @@ namespace ZalvaRa.Tests
             using (Host host = new Host())
             {
                 host.OpenDock();
-                FormTrackCreator form = host.TrackCreatorForm();
+                FormTrackCreator form = host.TabForm<FormTrackCreator>("Track Creator");
                 Host.Field<TextBox>(form, "spaceForSubtitlesTextBox").Text = "121";
                 Host.Field<CheckBox>(form, "gridDoubleCheckBox").Checked = true;
                 host.CreateTracks(4, 3, 10);
