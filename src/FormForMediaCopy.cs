@@ -99,14 +99,13 @@ namespace ZalvaRa
 		{
 			// BeginUpdate defers redraw until EndUpdate while items are added.
 			listBox.BeginUpdate();
+			// One row per effect of this event, in chain order, so row j stands for Effects[j].
+			listBox.Items.Clear();
 			for (int i = 0; i < videoEvent.Effects.Count; i++)
 			{
 				Effect effect = videoEvent.Effects[i];
 				string name = effect.PlugIn.Name;
-				// Items are keyed by plug-in name, so repeated calls across clips merge names and
-				// the same plug-in appears once however many events use it.
-				if (!listBox.Items.Contains(name))
-					listBox.Items.Add(effect.PlugIn.Name);
+				listBox.Items.Add(effect.PlugIn.Name);
 			}
 			listBox.EndUpdate();
 		}

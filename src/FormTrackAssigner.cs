@@ -348,8 +348,7 @@ namespace ZalvaRa
                     List<string> allEffectNames = new List<string>();
                     for (int j = 0; j < formMediaCopy.listBox.Items.Count; j++)
                     {
-                        // Assumes the dialog's list rows match this event's effects one to one and
-                        // in order; a list longer than the effect chain would index past it.
+                        // The dialog's list rows match this event's effects one to one and in order.
                         allEffectNames.Add(currentVideoEvent.Effects[j].PlugIn.UniqueID);
                         if (formMediaCopy.listBox.GetSelected(j))
                         {

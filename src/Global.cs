@@ -1369,7 +1369,7 @@ namespace ZalvaRa
                             // from the original curve.
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXDoubleKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1379,13 +1379,15 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                // Keyframe 0 takes keyframe 1's interpolation because it now
-                                // stands in for keyframe 1's segment.
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            // Keyframe 1 now lies before the new start, and its value has been
-                            // folded into keyframe 0.
-                            param2.Keyframes.RemoveAt(1);
+                            // Only a keyframe 1 that lies before the new start (or on it) is
+                            // folded into keyframe 0 and dropped; keyframe 0 then takes its
+                            // interpolation because it stands in for keyframe 1's segment.
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         // The loop starts at 1 so keyframe 0 stays at time 0 while every later key
                         // moves earlier by offset.
@@ -1402,7 +1404,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXDouble2DKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1410,9 +1412,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1427,7 +1432,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXDouble3DKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1435,9 +1440,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1452,7 +1460,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXIntegerKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1460,9 +1468,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1477,7 +1488,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXInteger2DKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1485,9 +1496,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1502,7 +1516,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXInteger3DKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1510,9 +1524,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1527,7 +1544,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXBooleanKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1535,9 +1552,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1552,7 +1572,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXChoiceKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1560,9 +1580,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1577,7 +1600,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXRGBAKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1585,9 +1608,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1602,7 +1628,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXRGBKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1610,9 +1636,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {
@@ -1627,7 +1656,7 @@ namespace ZalvaRa
                         {
                             while (param2.Keyframes.Count > 2 && param2.Keyframes[2].Time < offset)
                             {
-                                MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString());
+                                if (Debug) { MessageBox.Show(param2.Keyframes[1].Time.ToMilliseconds().ToString()); }
                                 param2.Keyframes.RemoveAt(1);
                             }
                             OFXStringKeyframe firstKeyframe = param2.Keyframes[0];
@@ -1635,9 +1664,12 @@ namespace ZalvaRa
                             if (firstKeyframe.Time != offset)
                             {
                                 firstKeyframe.Value = param2.GetValueAtTime(offset);
-                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
                             }
-                            param2.Keyframes.RemoveAt(1);
+                            if (param2.Keyframes.Count > 1 && param2.Keyframes[1].Time <= offset)
+                            {
+                                firstKeyframe.Interpolation = param2.Keyframes[1].Interpolation;
+                                param2.Keyframes.RemoveAt(1);
+                            }
                         }
                         for (int i = 1; i < param2.Keyframes.Count; i++)
                         {

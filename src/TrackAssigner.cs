@@ -387,15 +387,15 @@ namespace ZalvaRa
                                 break;
                             case CopyMode.AddReplaceLastEffectInEachChain: // UPDATE
                                 // Update removes only the unselected effects and keeps AMT_
-                                // presets, then copies every effect again without keyframes.
+                                // presets, then copies the source's unselected effects but no AMT_.
                                 RemoveEffectsFromVideoEvent(event_video, blackList, true);
-                                CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, false);
+                                CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, false, blackList);
                                 break;
                             case CopyMode.ReplaceEffectChain: // REPLACE
                                 // Replace removes every effect not on the selected list, except
-                                // AMT_ presets, before copying.
+                                // AMT_ presets, before copying the unselected ones.
                                 RemoveEffectsFromVideoEvent(event_video, true, selectedEffects);
-                                CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, false);
+                                CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, false, blackList);
                                 break;
                         }
                     }
@@ -589,9 +589,9 @@ namespace ZalvaRa
 
             foreach (VideoEvent event_single in trackWithSelectedVideos[current_index])
             {
-                // Events that lie completely outside the span are skipped. Events that only
-                // overlap it are trimmed below.
-                if (event_single.End < startTimecode || event_single.Start > endTimecode) { continue; }
+                // Events that lie completely outside the span, or only touch it, are skipped.
+                // Events that overlap it are trimmed below.
+                if (event_single.End <= startTimecode || event_single.Start >= endTimecode) { continue; }
                 videoStream = event_single.ActiveTake.MediaStream as VideoStream;
                 // This is the stream's pixel ratio. For example, 1920 by 1080 gives about 1.78,
                 // which sizes the scale vertex for this factor.
@@ -664,13 +664,15 @@ namespace ZalvaRa
             }
         }
 
-        public static void CopyEffectsFromVideoEvent(VideoEvent videoEvent, VideoEvent targetVideoEvent, bool copyKeyframes, bool includeAMTEffects)
+        public static void CopyEffectsFromVideoEvent(VideoEvent videoEvent, VideoEvent targetVideoEvent, bool copyKeyframes, bool includeAMTEffects, List<string> whiteList)
         {
             for (int i = 0; i < videoEvent.Effects.Count; i++)
             {
                 Effect plugin = videoEvent.Effects[i];
-                // When includeAMTEffects is false, AMT_ presets are not added at all.
+                // When includeAMTEffects is false, AMT_ presets are not added at all. Plug-ins not
+                // on whiteList are not added either.
                 if (!includeAMTEffects && plugin.CurrentPreset.Name.StartsWith("AMT_")) { continue; }
+                if (!whiteList.Contains(plugin.PlugIn.UniqueID)) { continue; }
                 PlugInNode node = plugin.PlugIn;
                 string selectedPreset = plugin.CurrentPreset.Name;
                 Effect targetFx = targetVideoEvent.Effects.AddEffect(node);

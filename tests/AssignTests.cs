@@ -73,7 +73,8 @@ namespace ZalvaRa.Tests
                 host.OpenDock();
                 TrackGroup group = host.CreateTracks(3, 2, 0, "DiamondGrid");
                 VideoTrack a = host.AddSourceTrack("clipA", 2000, 10000, 20000, 1000);
-                VideoTrack b = host.AddSourceTrack("clipB", 2000, 10000);
+                // b's first and last events only touch the span, so they give no copy
+                VideoTrack b = host.AddSourceTrack("clipB", 0, 4000, 4000, 4000, 8000, 1000);
                 ((VideoEvent)a.Events[0]).ActiveTake.Offset = Timecode.FromMilliseconds(1000);
                 SelectAll(a, b);
                 foreach (double ms in new double[] { 1000, 4000, 8000 })
@@ -91,7 +92,7 @@ namespace ZalvaRa.Tests
                 {
                     VideoEvent copy = Assert.Single(Copies(tiles[i]));
                     Assert.Same(MediaOf(i % 2 == 0 ? a : b), copy.ActiveTake.Media);
-                    AssertSpan(copy, 4000, 8000, i % 2 == 0 ? 3000 : 2000);
+                    AssertSpan(copy, 4000, 8000, i % 2 == 0 ? 3000 : 0);
 
                     double factor = (double)tiles[i].CustomData.GetObject(Global.factorGuid);
                     VideoMotionVertex scale = Global.GetScaleVertex(factor, aspect);

@@ -152,18 +152,24 @@ namespace ZalvaRa.Tests
 
                 effect = videoEvent.Effects.AddEffect(node);
                 videoEvent.Effects.RemoveAt(1);
-                foreach (int ms in new[] { 0, 1000, 3000, 5000 })
+                // keyframe 1 after the new start stays; one before it is folded into keyframe 0
+                foreach (int ms in new[] { 0, 3000, 5000 })
                     Amount(effect).SetValueAtTime(Ms(ms), ms / 100);
                 Amount(effect).Keyframes[1].Interpolation = OFXInterpolationType.Smooth;
                 foreach (int ms in new[] { 0, 500, 1000, 3000 })
                     Text(effect).SetValueAtTime(Ms(ms), "t" + ms);
+                Text(effect).Keyframes[2].Interpolation = OFXInterpolationType.Hold;
+                Effect single = videoEvent.Effects.AddEffect(node);
+                Amount(single).SetValueAtTime(Ms(0), 7);
 
                 List<string> boxes = Host.Answering(() => Global.AdjustOFXKeyframesAfterVideoEventStartMovedForwards(videoEvent, Ms(2000)));
 
                 Assert.Equal("0=20 1000=30 3000=50", Keys(Amount(effect).Keyframes));
-                Assert.Equal(OFXInterpolationType.Smooth, Amount(effect).Keyframes[0].Interpolation);
+                Assert.Equal("Linear Smooth", string.Join(" ", Amount(effect).Keyframes.Take(2).Select(k => k.Interpolation)));
                 Assert.Equal("0=t1000 1000=t3000", Keys(Text(effect).Keyframes));
-                Assert.Equal(new[] { "500" }, boxes);
+                Assert.Equal(OFXInterpolationType.Hold, Text(effect).Keyframes[0].Interpolation);
+                Assert.Equal("0=7", Keys(Amount(single).Keyframes));
+                Assert.Empty(boxes);
             }
         }
 

@@ -152,7 +152,9 @@ namespace ZalvaRa.Tests
                     }
                     else if (handle != null && form.Modal)
                     {
+                        // a dialog shown again (the same instance) is handed on again
                         before.Add(form);
+                        form.VisibleChanged += delegate { before.Remove(form); };
                         handle(form);
                     }
                 }

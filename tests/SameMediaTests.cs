@@ -95,10 +95,29 @@ namespace ZalvaRa.Tests
             }
         }
 
-        // Row 0 chosen: Update drops the source's other plug-ins, Replace all not chosen; AMT_ presets stay
+        [Fact]
+        public void EffectsForAllListsEachMediaItsOwnChainRowByRow()
+        {
+            using (Host host = new Host())
+            {
+                host.OpenDock();
+                VideoEvent otherMedia = EffectsProject(host)[4];
+                VideoEvent target = Put(Host.Tiles(host.Project.TrackGroups[0])[5], otherMedia.ActiveTake.Media, 2000);
+                otherMedia.Effects.RemoveAt(0);
+                Chain(otherMedia, host.Vegas.VideoFX, "Masking", "Plain", "Masking", "X", "Test Glow", "Old");
+                otherMedia.Selected = true;
+
+                List<string> shown = Dialog(host.TabForm<FormTrackAssigner>("Assign"), DialogResult.OK, 2);
+                Assert.Equal(new[] { "VEGAS Soft Contrast, Test Blur, Masking", "Masking, Masking, Test Glow" }, shown.Select(text => text.Split('|').Last().Trim()));
+                Assert.Equal("Glow/Old", Chains(new[] { target }));
+            }
+        }
+
+        // Row 0 chosen: Update drops the source's other plug-ins, Replace all not chosen; AMT_ presets stay,
+        // and only the source's unchosen effects but its AMT_ preset are copied
         [Theory]
-        [InlineData(1, "Update Effects for all of same Media", "Contrast/Old Masking/AMT_Keep Glow/Old ")]
-        [InlineData(2, "Replace Effects for all of same Media", "Contrast/Old Masking/AMT_Keep ")]
+        [InlineData(1, "Update Effects for all of same Media", "Contrast/Old Masking/AMT_Keep Glow/Old")]
+        [InlineData(2, "Replace Effects for all of same Media", "Contrast/Old Masking/AMT_Keep")]
         public void EffectsForAllUpdatesOrReplacesTheChainsAtTheSelection(int mode, string title, string kept)
         {
             using (Host host = new Host())
@@ -109,7 +128,7 @@ namespace ZalvaRa.Tests
                 Host.Field<ComboBox>(form, "comboCopyMediaEffects").SelectedIndex = mode;
 
                 Assert.StartsWith(title + " | Blacklist", Assert.Single(Dialog(form, DialogResult.OK, 0)));
-                Assert.Equal(Source + "Masking/AMT_Keep " + Copied + " | " + kept + Copied + " |  | Contrast/Crisp", Chains(events));
+                Assert.Equal(Source + "Masking/AMT_Keep" + Blur + " | " + kept + Blur + " |  | Contrast/Crisp", Chains(events));
             }
         }
 
