@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 using ScriptPortal.Vegas;
@@ -166,6 +167,12 @@ namespace ZalvaRa
                         case AnimationMode.Loop:
                             startTime = loopStart;
                             endTime = loopEnd;
+                            break;
+                        case AnimationMode.Video:
+                            // In Video mode the FX clip spans the selected videos, from the
+                            // earliest start to the latest end.
+                            startTime = localSelectedVideoMedia.Select(videoEvent => videoEvent.Start).DefaultIfEmpty(new Timecode(0)).Min();
+                            endTime = localSelectedVideoMedia.Select(videoEvent => videoEvent.End).DefaultIfEmpty(new Timecode(0)).Max();
                             break;
                         default:
                             startTime = new Timecode(0);
@@ -611,6 +618,12 @@ namespace ZalvaRa
             Centerpoint centerpoint = (Centerpoint)Enum.Parse(
                 typeof(Centerpoint), Convert.ToString(parsedValues[6]));
 
+            // Beat multiplies the speed by four, as in CreateGroupAnimation.
+            if (animationStyle == AnimationStyle.Beat)
+            {
+                animationSpeed *= 4;
+            }
+
             if (animationType != AnimationType.FlashBang)
             {
                 return;
@@ -949,9 +962,10 @@ namespace ZalvaRa
                     // twice the overlap.
                     videoTrack.Events[indexOfEmphasis].End = transitionTime + fxAmount;
 
+                    // The length runs from the new start to the old end, so the end stays.
                     videoTrack.Events[indexOfEmphasis + 1].AdjustStartLength(
                         transitionTime - fxAmount,
-                        currentEventEnd - transitionTime,
+                        currentEventEnd - transitionTime + fxAmount,
                         true);
 
                     Global.AdjustOFXKeyframesAfterVideoEventStartMovedBackwards(
@@ -970,14 +984,14 @@ namespace ZalvaRa
                 {
 
 
-                    // The current start moves forward to the cut, and this amount is passed on so
-                    // its OFX keyframes keep their timing.
-                    Timecode fadeOut = transitionTime - videoTrack.Events[indexOfEmphasis].Start + fxAmount;
+                    // The current start moves to the cut minus the overlap, and this move is passed
+                    // on so its OFX keyframes keep their timing.
+                    Timecode fadeOut = transitionTime - videoTrack.Events[indexOfEmphasis].Start - fxAmount;
                     Timecode currentEventEnd = videoTrack.Events[indexOfEmphasis].End;
 
                     videoTrack.Events[indexOfEmphasis].AdjustStartLength(
                         transitionTime - fxAmount,
-                        currentEventEnd - transitionTime,
+                        currentEventEnd - transitionTime + fxAmount,
                         true);
 
                     Global.AdjustOFXKeyframesAfterVideoEventStartMovedForwards(

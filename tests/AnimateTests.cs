@@ -107,6 +107,55 @@ namespace ZalvaRa.Tests
         }
 
         [Fact]
+        public void FlashBangToBeatCentresEachWhiteClipOnItsTilesDip()
+        {
+            using (Host host = new Host())
+            {
+                List<VideoTrack> tiles = Group(host, new Media("a.mp4"), null, 2000);
+                tiles[0].Events[1].Selected = true;
+                Host.Field<ComboBox>(host.TabForm<FormTrackAnimator>("Animate"), "comboAnimationStyle").SelectedIndex = 2;
+
+                Assert.Empty(Animate(host, TrackAnimator.AnimationType.FlashBang, 5000));
+
+                Assert.All(tiles, tile =>
+                {
+                    TrackEvent flash = Assert.Single(host.Project.Tracks[tile.Index + 1].Events);
+                    EnvelopePoint dip = tile.Envelopes.FindByType(EnvelopeType.Fade).Points.OrderBy(p => p.Y).First();
+                    Assert.Equal(Math.Round(dip.X.ToMilliseconds(), 6), Math.Round((flash.Start + flash.End).ToMilliseconds() / 2, 6));
+                });
+            }
+        }
+
+        [Fact]
+        public void FxTransitionsOverlapTheCutKeepTheOuterEndsAndFollowTheMoveWithOFXKeyframes()
+        {
+            using (Host host = new Host())
+            {
+                List<VideoTrack> tiles = Group(host, new Media("a.mp4"), null, 1000, 5000, 10000);
+                VideoEvent b = (VideoEvent)tiles[0].Events[2];
+                b.Selected = true;
+                host.Vegas.VideoFX.Add(new PlugInNode("Test", "{test:ofx}", true, new OFXDoubleParameter("Amount", 0)));
+                OFXDoubleParameter amount = (OFXDoubleParameter)b.Effects.AddEffect(host.Vegas.VideoFX.FindChildByName("Test")).OFXEffect.Parameters[0];
+                foreach (int ms in new[] { 0, 1000, 2000 })
+                    amount.SetValueAtTime(Timecode.FromMilliseconds(ms), ms);
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
+                Host.Click(Host.Field<RadioButton>(form, "rb0"));
+                ComboBox transition = Host.Field<ComboBox>(form, "comboTransition");
+
+                // "From last (fx)" at B's start: B starts 100 earlier, its keys follow, A ends 100 later
+                transition.SelectedIndex = 4;
+                Assert.Empty(Animate(host, TrackAnimator.AnimationType.Pulse, 5000));
+                // "Into next (fx)" inside B: B ends 100 after the cut, C starts 100 before it
+                transition.SelectedIndex = 2;
+                Assert.Empty(Animate(host, TrackAnimator.AnimationType.Pulse, 8000));
+
+                Assert.All(tiles, tile => Assert.Equal(new[] { 0, 1000, 1000, 5100, 4900, 8100, 7900, 14000.0 },
+                    tile.Events.SelectMany(e => new[] { e.Start.ToMilliseconds(), e.End.ToMilliseconds() })));
+                Assert.Equal(new[] { 0, 1100, 2100.0 }, amount.Keyframes.Select(k => k.Time.ToMilliseconds()));
+            }
+        }
+
+        [Fact]
         public void DeleteKeyframesInSelectionKeepsOtherAnimationsAndWholeTimelineLeavesOnlyTheFirst()
         {
             using (Host host = new Host())
@@ -169,6 +218,10 @@ namespace ZalvaRa.Tests
                 Assert.Equal("At Markers during Video", mode.Text);
                 Assert.Empty(Animate(host, TrackAnimator.AnimationType.Pulse, 0));
                 Assert.All(tiles, tile => Assert.Equal(new[] { 0, 2000, 2667, 3000, 4000, 7000, 7667, 8000, 9000.0 }, Times(tile)));
+
+                // FlashBang's white clip spans the selected video
+                Assert.Empty(Animate(host, TrackAnimator.AnimationType.FlashBang, 0));
+                Assert.All(tiles, tile => Assert.Equal(new[] { 2000, 6000.0 }, host.Project.Tracks[tile.Index + 1].Events.SelectMany(e => new[] { e.Start.ToMilliseconds(), e.End.ToMilliseconds() })));
             }
         }
 
