@@ -105,7 +105,7 @@ namespace ZalvaRa
 			{
 				Effect effect = videoEvent.Effects[i];
 				string name = effect.PlugIn.Name;
-				listBox.Items.Add(effect.PlugIn.Name);
+				listBox.Items.Add(name);
 			}
 			listBox.EndUpdate();
 		}

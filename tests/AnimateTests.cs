@@ -149,8 +149,7 @@ namespace ZalvaRa.Tests
                 transition.SelectedIndex = 2;
                 Assert.Empty(Animate(host, TrackAnimator.AnimationType.Pulse, 8000));
 
-                Assert.All(tiles, tile => Assert.Equal(new[] { 0, 1000, 1000, 5100, 4900, 8100, 7900, 14000.0 },
-                    tile.Events.SelectMany(e => new[] { e.Start.ToMilliseconds(), e.End.ToMilliseconds() })));
+                Assert.All(tiles, tile => Assert.Equal(new[] { 0, 1000, 1000, 5100, 4900, 8100, 7900, 14000.0 }, Spans(tile)));
                 Assert.Equal(new[] { 0, 1100, 2100.0 }, amount.Keyframes.Select(k => k.Time.ToMilliseconds()));
             }
         }
@@ -221,7 +220,7 @@ namespace ZalvaRa.Tests
 
                 // FlashBang's white clip spans the selected video
                 Assert.Empty(Animate(host, TrackAnimator.AnimationType.FlashBang, 0));
-                Assert.All(tiles, tile => Assert.Equal(new[] { 2000, 6000.0 }, host.Project.Tracks[tile.Index + 1].Events.SelectMany(e => new[] { e.Start.ToMilliseconds(), e.End.ToMilliseconds() })));
+                Assert.All(tiles, tile => Assert.Equal(new[] { 2000, 6000.0 }, Spans(host.Project.Tracks[tile.Index + 1])));
             }
         }
 
@@ -277,6 +276,12 @@ namespace ZalvaRa.Tests
             host.Vegas.Transport.CursorPosition = Timecode.FromMilliseconds(cursor);
             Host.Field<ListBox>(form, "animationTypeListBox").SelectedIndex = (int)type;
             return Host.Answering(() => Host.Click(Host.Field<Button>(form, "bAnimateTracks")), answer);
+        }
+
+        /// <summary>The start and end of each event of the track, in milliseconds.</summary>
+        static IEnumerable<double> Spans(Track track)
+        {
+            return track.Events.SelectMany(e => new[] { e.Start.ToMilliseconds(), e.End.ToMilliseconds() });
         }
 
         static double[] Times(VideoTrack track)
