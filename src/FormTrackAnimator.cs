@@ -314,7 +314,7 @@ namespace ZalvaRa
             this.Controls.Add(labelAnimationTarget, 1, 6);
             this.SetColumnSpan(labelAnimationTarget, 2);
             this.SetRowSpan(labelAnimationTarget, 2);
-            this.Controls.Add(comboAnimationTarget, 2, 6);
+            this.Controls.Add(comboAnimationTarget, 3, 6);
             this.SetColumnSpan(comboAnimationTarget, 2);
             this.SetRowSpan(comboAnimationTarget, 2);
 
@@ -337,21 +337,21 @@ namespace ZalvaRa
             this.SetRowSpan(sectionLabelAdvanced, 2);
             this.Controls.Add(labelAnimationStyle, 1, 10);
             this.SetColumnSpan(labelAnimationStyle, 2);
-            this.Controls.Add(comboAnimationStyle, 2, 10);
+            this.Controls.Add(comboAnimationStyle, 3, 10);
             this.SetColumnSpan(comboAnimationStyle, 2);
             this.Controls.Add(labelCenterpoint, 1, 11);
             this.SetColumnSpan(labelCenterpoint, 2);
-            this.Controls.Add(comboCenterpoint, 2, 11);
+            this.Controls.Add(comboCenterpoint, 3, 11);
             this.SetColumnSpan(comboCenterpoint, 2);
             this.Controls.Add(labelTransition, 1, 12);
             this.SetColumnSpan(labelTransition, 2);
-            this.Controls.Add(comboTransition, 2, 12);
+            this.Controls.Add(comboTransition, 3, 12);
             this.SetColumnSpan(comboTransition, 2);
             this.Controls.Add(sectionLabelDelete, 1, 13);
             this.SetColumnSpan(sectionLabelDelete, 4);
             this.Controls.Add(comboDeleteKeyframes, 1, 14);
             this.SetColumnSpan(comboDeleteKeyframes, 2);
-            this.Controls.Add(bDeleteKeyframes, 2, 14);
+            this.Controls.Add(bDeleteKeyframes, 3, 14);
             this.SetColumnSpan(bDeleteKeyframes, 2);
 
             this.Controls.Add(sectionLabelDirection, 6, 10);

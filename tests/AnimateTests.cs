@@ -10,6 +10,24 @@ namespace ZalvaRa.Tests
     public class AnimateTests
     {
         [Fact]
+        public void AnimateTabLaysOutEachChoiceBoxAndTheDeleteButtonRightOfItsLabel()
+        {
+            using (Host host = new Host())
+            {
+                host.OpenDock();
+                FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
+                form.PerformLayout();
+                foreach (string[] pair in new[] { new[] { "labelAnimationTarget", "comboAnimationTarget" }, new[] { "labelAnimationStyle", "comboAnimationStyle" },
+                    new[] { "labelCenterpoint", "comboCenterpoint" }, new[] { "labelTransition", "comboTransition" }, new[] { "comboDeleteKeyframes", "bDeleteKeyframes" } })
+                {
+                    Control label = Host.Field<Control>(form, pair[0]), box = Host.Field<Control>(form, pair[1]);
+                    Assert.Equal(form.GetPositionFromControl(label).Row, form.GetPositionFromControl(box).Row);
+                    Assert.True(box.Width > 50 && box.Left >= label.Right, pair[1] + " at " + box.Bounds + ", " + pair[0] + " at " + label.Bounds);
+                }
+            }
+        }
+
+        [Fact]
         public void PulseAtTheCursorRipplesFromTheCentreOverEveryTileOfTheGroup()
         {
             using (Host host = new Host())
