@@ -342,7 +342,7 @@ namespace ZalvaRa
                     formMediaCopy.ShowDialog();
                     // Cancel ends the whole loop, leaving later media untouched; media already
                     // handled keep their changes because each has its own undo block.
-                    if (formMediaCopy.DialogResult == DialogResult.Cancel) return;
+                    if (formMediaCopy.DialogResult == DialogResult.Cancel) { formMediaCopy.Dispose(); return; }
 
                     List<string> toReturn = new List<string>();
                     List<string> allEffectNames = new List<string>();
@@ -370,6 +370,7 @@ namespace ZalvaRa
                         }
                     }
                 }
+                formMediaCopy.Dispose();
             }
             catch(Exception ex)
             {

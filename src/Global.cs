@@ -427,12 +427,15 @@ namespace ZalvaRa
             VideoTrack trackToTest = Vegas.Project.Tracks[index] as VideoTrack;
             while (trackToTest.CompositeNestingLevel > searchedLevel)
             {
-                // A family that ends the project ends at its last track.
+                // A family that ends the project, or is followed only by non-video tracks, ends
+                // at the last track.
                 if (index == Vegas.Project.Tracks.Count - 1)
                     return index;
                 index++;
                 while (!Vegas.Project.Tracks[index].IsVideo())
                 {
+                    if (index == Vegas.Project.Tracks.Count - 1)
+                        return index;
                     index++;
                 }
                 trackToTest = Vegas.Project.Tracks[index] as VideoTrack;

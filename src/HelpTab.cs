@@ -44,6 +44,8 @@ namespace ZalvaRa
 			this.Controls.Add(container);
 
 			label.MaximumSize = new Size(container.Width, 0);
+			// The wrap width follows the container's width, less its padding, on every resize.
+			container.Resize += (sender, e) => label.MaximumSize = new Size(container.ClientSize.Width - container.Padding.Horizontal, 0);
 			this.Dock = DockStyle.Fill;
 
 		}

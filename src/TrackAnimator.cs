@@ -250,7 +250,7 @@ namespace ZalvaRa
                                 // Only Cursor mode shifts the FX events by the group offset; Loop
                                 // and Video modes do not call this.
                                 OffsetFXTrackPosition(
-                                    affectedTracks,
+                                    workTracks,
                                     cursorPosition,
                                     animationType,
                                     animationParameters);
@@ -628,11 +628,10 @@ namespace ZalvaRa
             {
                 return;
             }
-            foreach(VideoTrack baseTrack in videoTrackList)
+            // The list holds the FX tracks that PrepareFXTrack returned, whether newly copied
+            // right after the base track or found among its children.
+            foreach(VideoTrack selectedVideoTrack in videoTrackList)
             {
-                // The FX track is taken to be the track right after the base track, where
-                // PrepareFXTrack puts a newly copied track.
-                VideoTrack selectedVideoTrack = Global.Vegas.Project.Tracks[baseTrack.Index + 1] as VideoTrack;
                 int index = Global.GetIndexOfEventAtTimecode(
                     selectedVideoTrack,
                     emphasis);
@@ -1046,7 +1045,17 @@ namespace ZalvaRa
                     }
                     else
                     {
-                        possibleNewTrack = vegas.Project.Tracks[possibleNewTrack.Index + 1] as VideoTrack;
+                        // Non-video tracks are skipped, and the search ends with the project.
+                        int nextIndex = possibleNewTrack.Index + 1;
+                        while (nextIndex < vegas.Project.Tracks.Count && !vegas.Project.Tracks[nextIndex].IsVideo())
+                        {
+                            nextIndex++;
+                        }
+                        if (nextIndex == vegas.Project.Tracks.Count)
+                        {
+                            break;
+                        }
+                        possibleNewTrack = vegas.Project.Tracks[nextIndex] as VideoTrack;
                         nestingLevelNextTrack = possibleNewTrack.CompositeNestingLevel;
                     }
                 }

@@ -65,9 +65,9 @@ namespace ZalvaRa
                 parsedValues[11] = 0;
                 parsedValues[12] = Corner.Rectangle.ToString();
                 parsedValues[13] = false;
-                addForm.Dispose();
             }
             else { parsedValues[0] = true; }
+            addForm.Dispose();
             // All track changes made by Run fall inside this one undo block, so a single undo
             // removes the whole layout.
             using (UndoBlock undo = new UndoBlock("Lanrotec Create Tracks (shortcut)"))
@@ -1085,7 +1085,8 @@ namespace ZalvaRa
         }
         /// <summary>
         /// Shifts only tracks with nesting level 1, the tile tracks, upward by half the reserved
-        /// space. This is integer division, so 121 moves them by 60.
+        /// space, and their glow border with them. This is integer division, so 121 moves them
+        /// by 60.
         /// </summary>
         public static void AdjustPositionForSubtitles(TrackGroup trackGroup, int spaceForSubtitles)
         {
@@ -1094,6 +1095,7 @@ namespace ZalvaRa
                 if (track.CompositeNestingLevel == 1)
                 {
                     track.TrackMotion.MotionKeyframes[0].PositionY += (spaceForSubtitles / 2);
+                    track.TrackMotion.GlowKeyframes[0].PositionY += (spaceForSubtitles / 2);
                 }
             }
         }
@@ -1101,7 +1103,7 @@ namespace ZalvaRa
         {
             // Here the doubled scale is halved so that one slot moves by a single cell. This
             // changes the caller's array in place.
-            if (pattern == Pattern.TriangleRows | pattern == Pattern.TriangleColumns | pattern == Pattern.DiamondGrid | pattern == Pattern.DiamondGrid2)
+            if (pattern == Pattern.TriangleGrid | pattern == Pattern.TriangleRows | pattern == Pattern.TriangleColumns | pattern == Pattern.DiamondGrid | pattern == Pattern.DiamondGrid2 | pattern == Pattern.DiamondBorderGrid)
             {
                 // Since template basis is now DtD (doubling to doubling) - the positions need to be divided by 2 if the triangle or diamond is in use.
                 scale[0] /= 2;
@@ -1110,9 +1112,11 @@ namespace ZalvaRa
             foreach (VideoTrack currentTrack in videoTracks)
             {
                 // Slot offsets are whole cell counts: 2 slots at a scale of 480 move a tile by
-                // 960.
+                // 960. The glow border, placed at the tile's position, moves with it.
                 currentTrack.TrackMotion.MotionKeyframes[0].PositionX += slots[0] * scale[0];
                 currentTrack.TrackMotion.MotionKeyframes[0].PositionY += slots[1] * scale[1];
+                currentTrack.TrackMotion.GlowKeyframes[0].PositionX += slots[0] * scale[0];
+                currentTrack.TrackMotion.GlowKeyframes[0].PositionY += slots[1] * scale[1];
             }
         }
 // Picks the mask preset for a tile of the diamond border pattern from its row and column.

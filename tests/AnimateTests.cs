@@ -125,6 +125,37 @@ namespace ZalvaRa.Tests
         }
 
         [Fact]
+        public void FlashBangFindsOrAddsTheFXChildAnywhereInATilesFamily()
+        {
+            using (Host host = new Host())
+            {
+                List<VideoTrack> tiles = Group(host, new Media("a.mp4"), null, 2000, 6000);
+                tiles[0].Events[1].Selected = true;
+                // the last tile's family of one plain child ends the project
+                VideoTrack lastChild = Child(host, tiles[11].Index + 1, "last child");
+
+                Assert.Empty(Animate(host, TrackAnimator.AnimationType.FlashBang, 4000));
+                Assert.True((bool)host.Project.Tracks[tiles[11].Index + 1].CustomData.GetObject(Global.fxGuid));
+                Assert.Same(lastChild, host.Project.Tracks[host.Project.Tracks.Count - 1]);
+                Assert.Empty(lastChild.Events);
+
+                // a plain child put above the first tile's FX child
+                Child(host, tiles[0].Index + 1, "first child");
+                Assert.Empty(Animate(host, TrackAnimator.AnimationType.FlashBang, 8000));
+                VideoTrack fx = (VideoTrack)host.Project.Tracks[tiles[0].Index + 2];
+                double offset = Math.Sqrt(720 * 720 + 360 * 360);
+                Assert.Equal(Rounded(new[] { 3000 + offset, 5000 + offset, 7000 + offset, 9000 + offset }), Rounded(Spans(fx)));
+            }
+        }
+
+        static VideoTrack Child(Host host, int index, string name)
+        {
+            VideoTrack child = new VideoTrack(host.Project, index, name) { CompositeNestingLevel = 2 };
+            host.Project.Tracks.Add(child);
+            return child;
+        }
+
+        [Fact]
         public void FlashBangToBeatCentresEachWhiteClipOnItsTilesDip()
         {
             using (Host host = new Host())

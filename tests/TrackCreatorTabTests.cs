@@ -93,6 +93,9 @@ namespace ZalvaRa.Tests
                     Assert.Equal(at.PositionY - 360, At(whole[i]).PositionY);
                     Assert.Equal(at.PositionX + 480, At(half[i]).PositionX);
                     Assert.Equal(at.PositionY - 180, At(half[i]).PositionY);
+                    // the glow border moves with its tile
+                    Assert.Equal(At(whole[i]).PositionX, whole[i].TrackMotion.GlowKeyframes[0].PositionX);
+                    Assert.Equal(At(whole[i]).PositionY, whole[i].TrackMotion.GlowKeyframes[0].PositionY);
                 }
 
                 // the diamond scale is doubled for the tiles and halved again for the step
@@ -119,6 +122,7 @@ namespace ZalvaRa.Tests
                 List<VideoTrack> grid = Host.Tiles(host.Project.TrackGroups[0]);
                 double[] rows = grid.Select(t => At(t).PositionY).Distinct().ToArray();
                 Assert.Equal(new[] { 379.1667, 59.5, -260.1667 }, rows.Select(y => Math.Round(y, 4)));
+                Assert.All(grid, t => Assert.Equal(At(t).PositionY, t.TrackMotion.GlowKeyframes[0].PositionY));
                 Assert.Equal(959 / 3.0 - 10, At(grid[0]).Height, 6);
                 List<VideoTrack> pairs = Host.Tiles(host.Project.TrackGroups[1]);
                 Assert.Equal(new[] { 219.3333, -100.3333 }, pairs.Select(t => Math.Round(At(t).PositionY, 4)).Distinct());
