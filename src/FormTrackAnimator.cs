@@ -132,21 +132,21 @@ namespace ZalvaRa
                 comboDeleteKeyframes.Margin = new Padding(10, 6, 10, 5);
                 comboDeleteKeyframes.Dock = DockStyle.Fill;
 
-                seperator.BackColor = Global.UnmarkedColor();
-                seperatorVertical.AutoSize = false;
-                seperatorVertical.Anchor = AnchorStyles.None;
+                separator.BackColor = Global.UnmarkedColor();
+                separatorVertical.AutoSize = false;
+                separatorVertical.Anchor = AnchorStyles.None;
 
-                seperator.Size = new Size(2000, 2);
-                seperator.TextAlign = ContentAlignment.MiddleCenter;
-                seperator.Dock = DockStyle.None;
+                separator.Size = new Size(2000, 2);
+                separator.TextAlign = ContentAlignment.MiddleCenter;
+                separator.Dock = DockStyle.None;
 
-                seperatorVertical.BackColor = Global.UnmarkedColor();
-                seperatorVertical.AutoSize = false;
-                seperatorVertical.Anchor = AnchorStyles.None;
+                separatorVertical.BackColor = Global.UnmarkedColor();
+                separatorVertical.AutoSize = false;
+                separatorVertical.Anchor = AnchorStyles.None;
 
-                seperatorVertical.Size = new Size(2, 2000);
-                seperatorVertical.TextAlign = ContentAlignment.MiddleCenter;
-                seperatorVertical.Dock = DockStyle.None;
+                separatorVertical.Size = new Size(2, 2000);
+                separatorVertical.TextAlign = ContentAlignment.MiddleCenter;
+                separatorVertical.Dock = DockStyle.None;
 
                 animationModeCheckBox.Text = "At Markers during Video";
                 animationModeCheckBox.Dock = DockStyle.Fill;
@@ -328,8 +328,8 @@ namespace ZalvaRa
             this.Controls.Add(bAnimateTracks, 6, 6);
             this.SetColumnSpan(bAnimateTracks, 3);
             this.SetRowSpan(bAnimateTracks, 2);
-            this.Controls.Add(seperatorVertical, 5, 9);
-            this.SetRowSpan(seperatorVertical, 7);
+            this.Controls.Add(separatorVertical, 5, 9);
+            this.SetRowSpan(separatorVertical, 7);
 
             this.Controls.Add(sectionLabelAdvanced, 1, 8);
             this.SetColumnSpan(sectionLabelAdvanced, 4);
@@ -630,8 +630,8 @@ namespace ZalvaRa
         Label labelAnimationTarget = new ThemedLabel();
         Label labelCenterpoint = new ThemedLabel();
         Label labelTransition = new ThemedLabel();
-        Label seperator = new ThemedLabel();
-        Label seperatorVertical = new ThemedLabel();
+        Label separator = new ThemedLabel();
+        Label separatorVertical = new ThemedLabel();
 
         Label sectionLabelDirection = new ThemedSectionLabel();
         Label sectionLabelAdvanced = new ThemedSectionLabel();

@@ -30,8 +30,8 @@ namespace ZalvaRa
 		private CheckBox wholeTrackCheckBox = new ThemedCheckBox();
         private ComboBox comboCopyMediaMotion = new ThemedComboBox();
         private ComboBox comboCopyMediaEffects = new ThemedComboBox();
-        private Label seperator = new ThemedLabel();
-        private Label seperatorVertical = new ThemedLabel();
+        private Label separator = new ThemedLabel();
+        private Label separatorVertical = new ThemedLabel();
         private Label sectionLabelCopyMediaMotion = new ThemedSectionLabel();
         private Label sectionLabelExtend = new ThemedSectionLabel();
         private Label labelTrackGroups = new ThemedLabel();
@@ -63,8 +63,6 @@ namespace ZalvaRa
             this.MinimumSize = new Size(300, 200);
             this.Dock = DockStyle.Fill;
             this.BackColor = Global.BGColor();
-            Font font = Global.Font();
-            Vegas vegas = Global.Vegas;
             trackListBox = new ThemedListBox();
 
             bAssignTracks.Click += new EventHandler(BAssignTracks_Click);
@@ -130,19 +128,19 @@ namespace ZalvaRa
             comboCopyMediaEffects.Margin = new Padding(10, 6, 10, 5);
             comboCopyMediaEffects.Dock = DockStyle.Fill;
 
-            seperator.BackColor = Global.UnmarkedColor();
-            seperatorVertical.AutoSize = false;
-            seperatorVertical.Anchor = AnchorStyles.None;
-            seperator.Size = new Size(2000, 2);
-            seperator.TextAlign = ContentAlignment.MiddleCenter;
-            seperator.Dock = DockStyle.None;
+            separator.BackColor = Global.UnmarkedColor();
+            separatorVertical.AutoSize = false;
+            separatorVertical.Anchor = AnchorStyles.None;
+            separator.Size = new Size(2000, 2);
+            separator.TextAlign = ContentAlignment.MiddleCenter;
+            separator.Dock = DockStyle.None;
 
-            seperatorVertical.BackColor = Global.UnmarkedColor();
-            seperatorVertical.AutoSize = false;
-            seperatorVertical.Anchor = AnchorStyles.None;
-            seperatorVertical.Size = new Size(2, 2000);
-            seperatorVertical.TextAlign = ContentAlignment.MiddleCenter;
-            seperatorVertical.Dock = DockStyle.None;
+            separatorVertical.BackColor = Global.UnmarkedColor();
+            separatorVertical.AutoSize = false;
+            separatorVertical.Anchor = AnchorStyles.None;
+            separatorVertical.Size = new Size(2, 2000);
+            separatorVertical.TextAlign = ContentAlignment.MiddleCenter;
+            separatorVertical.Dock = DockStyle.None;
 
 
             randCheckBox.Text = "random (evenly)";
@@ -246,11 +244,11 @@ namespace ZalvaRa
             this.Controls.Add(compositingModeCheckBox, 1, 7);
             this.SetColumnSpan(compositingModeCheckBox, 3);
 
-            this.Controls.Add(seperator, 1, 9);
-            this.SetColumnSpan(seperator, 8);
+            this.Controls.Add(separator, 1, 9);
+            this.SetColumnSpan(separator, 8);
 
-            this.Controls.Add(seperatorVertical, 5, 10);
-            this.SetRowSpan(seperatorVertical, 7);
+            this.Controls.Add(separatorVertical, 5, 10);
+            this.SetRowSpan(separatorVertical, 7);
 
             this.Controls.Add(sectionLabelCopyMediaMotion, 1, 10);
             this.SetColumnSpan(sectionLabelCopyMediaMotion, 4);
@@ -317,7 +315,7 @@ namespace ZalvaRa
                 // Combo index maps to copy mode by position: 0 adds to the existing chain, 1
                 // replaces the last effect in each chain, anything else replaces the whole chain.
                 // Reordering the combo items changes the mode.
-                TrackAssigner.CopyMode mode = i == 0 ? TrackAssigner.CopyMode.AddToExistingChain : i == 1 ? TrackAssigner.CopyMode.AddReplaceLastEffectInEachChain : TrackAssigner.CopyMode.ReplaceEffectChain;
+                TrackAssigner.CopyMode mode = i == 0 ? TrackAssigner.CopyMode.Add : i == 1 ? TrackAssigner.CopyMode.Update : TrackAssigner.CopyMode.Replace;
                 bool wholeTimeline = wholeTrackCheckBox.Checked;
                 FormForMediaCopy formMediaCopy = new FormForMediaCopy(i);
                 List<VideoEvent> selectedEvents = Global.GetSelectedVideoEvents();
@@ -329,22 +327,22 @@ namespace ZalvaRa
                     VideoEvent currentVideoEvent = selectedEvents[0];
                     Media media = currentVideoEvent.ActiveTake.Media;
                     string mediaTitle = media.Title;
-                    string tapename = media.TapeName;
+                    string tapeName = media.TapeName;
                     string takeName = currentVideoEvent.ActiveTake.Name;
                     if (mediaTitle == null)
                         mediaTitle = "";
-                    if (tapename == null)
-                        tapename = "";
+                    if (tapeName == null)
+                        tapeName = "";
                     if (takeName == null)
                         takeName = "";
-                    formMediaCopy.SetCurrentMediaLabel("Current Media:     " + mediaTitle + "\n\nTapename:     " + tapename + "\n\nTake is named:     " + takeName);
+                    formMediaCopy.SetCurrentMediaLabel("Current Media:     " + mediaTitle + "\n\nTapename:     " + tapeName + "\n\nTake is named:     " + takeName);
                     formMediaCopy.UpdateListBox(currentVideoEvent);
                     formMediaCopy.ShowDialog();
                     // Cancel ends the whole loop, leaving later media untouched; media already
                     // handled keep their changes because each has its own undo block.
                     if (formMediaCopy.DialogResult == DialogResult.Cancel) { formMediaCopy.Dispose(); return; }
 
-                    List<string> toReturn = new List<string>();
+                    List<string> selectedEffects = new List<string>();
                     List<string> allEffectNames = new List<string>();
                     for (int j = 0; j < formMediaCopy.listBox.Items.Count; j++)
                     {
@@ -352,12 +350,12 @@ namespace ZalvaRa
                         allEffectNames.Add(currentVideoEvent.Effects[j].PlugIn.UniqueID);
                         if (formMediaCopy.listBox.GetSelected(j))
                         {
-                            toReturn.Add(currentVideoEvent.Effects[j].PlugIn.UniqueID);
+                            selectedEffects.Add(currentVideoEvent.Effects[j].PlugIn.UniqueID);
                         }
                     }
                     // One undo block per media, so each copy can be undone separately.
                     using (new UndoBlock("Lanrotec Copy Media Effects"))
-                        TrackAssigner.CopyMediaEffects(currentVideoEvent, toReturn, allEffectNames, mode, wholeTimeline);
+                        TrackAssigner.CopyMediaEffects(currentVideoEvent, selectedEffects, allEffectNames, mode, wholeTimeline);
 
                     // Removal runs backwards so RemoveAt does not shift indices still to be
                     // visited. Events are matched by the same Media object, so takes of one source
@@ -505,7 +503,7 @@ namespace ZalvaRa
 			parameter[2] = randCheckBox.Text == "random (evenly)";
             // Precedence is marker, then region, then selection; only one should be checked after
             // RadioButton_Click.
-            parameter[3] = cutByMarker.Checked ? TrackAssigner.CutMode.MARKER : cutByRegion.Checked ? TrackAssigner.CutMode.REGION : TrackAssigner.CutMode.SELECTION;
+            parameter[3] = cutByMarker.Checked ? TrackAssigner.CutMode.Marker : cutByRegion.Checked ? TrackAssigner.CutMode.Region : TrackAssigner.CutMode.Selection;
 			parameter[4] = compositingModeCheckBox.Checked;
 			using (new UndoBlock("Lanrotec Assign Tracks"))
 				TrackAssigner.Run(parameter);
@@ -529,9 +527,9 @@ namespace ZalvaRa
             trackListBox.BeginUpdate();
             if (myvegas.Project.TrackGroups.Count != 0)
             {
-                foreach (TrackGroup track in myvegas.Project.TrackGroups)
+                foreach (TrackGroup trackGroup in myvegas.Project.TrackGroups)
                 {
-                    trackListBox.Items.Add("(" + i.ToString() + ") " + track.Name);
+                    trackListBox.Items.Add("(" + i.ToString() + ") " + trackGroup.Name);
                     i++;
                 }
             }

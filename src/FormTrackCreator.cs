@@ -44,7 +44,7 @@ namespace ZalvaRa
         private Label labelSlotX = new ThemedLabel();
         private Label labelSlotY = new ThemedLabel();
         private Label labelCorner = new ThemedLabel();
-        private Label seperator = new ThemedLabel();
+        private Label separator = new ThemedLabel();
         private Label sectionLabelLayout = new ThemedSectionLabel();
         private Label sectionLabelPattern = new ThemedSectionLabel();
         private Label sectionLabelGrid = new ThemedSectionLabel();
@@ -121,12 +121,12 @@ namespace ZalvaRa
             SetUpCheckBox(slotsInvertCheckBox, "Half-cell slot steps");
             SetUpCheckBox(solidBorderCheckBox, "Solid border");
 
-            seperator.BackColor = Global.UnmarkedColor();
-            seperator.AutoSize = false;
-            seperator.Anchor = AnchorStyles.None;
-            seperator.Size = new Size(2000, 2);
-            seperator.TextAlign = ContentAlignment.MiddleCenter;
-            seperator.Dock = DockStyle.None;
+            separator.BackColor = Global.UnmarkedColor();
+            separator.AutoSize = false;
+            separator.Anchor = AnchorStyles.None;
+            separator.Size = new Size(2000, 2);
+            separator.TextAlign = ContentAlignment.MiddleCenter;
+            separator.Dock = DockStyle.None;
 
             this.ColumnCount = 9;
             this.RowCount = 11;
@@ -178,8 +178,8 @@ namespace ZalvaRa
             this.Controls.Add(solidBorderCheckBox, 6, 6);
             this.SetColumnSpan(solidBorderCheckBox, 3);
 
-            this.Controls.Add(seperator, 1, 7);
-            this.SetColumnSpan(seperator, 8);
+            this.Controls.Add(separator, 1, 7);
+            this.SetColumnSpan(separator, 8);
 
             this.Controls.Add(sectionLabelGrid, 1, 8);
             this.SetColumnSpan(sectionLabelGrid, 5);

@@ -51,9 +51,8 @@ namespace ZalvaRa
                 if (Global.Debug) { MessageBox.Show("Entered TrackAssigner.Run()"); }
 
                 Vegas vegas = Global.Vegas;
-                int[] settings = new int[] { Global.ProjectSettings[0], Global.ProjectSettings[1] };
 
-                int amountGroups = Convert.ToInt32(parsedValues[0]);
+                int selectedGroupIndex = Convert.ToInt32(parsedValues[0]);
                 bool allowTrackRepeat = Convert.ToBoolean(parsedValues[1]);
                 bool randomizeOrder = Convert.ToBoolean(parsedValues[2]);
                 CutMode cutMode = (CutMode)Enum.Parse(typeof(CutMode), Convert.ToString(parsedValues[3]));
@@ -65,7 +64,7 @@ namespace ZalvaRa
 
                 // The entry after the last group, whose index equals the number of track groups,
                 // means "use every selected video track"; any other value indexes into TrackGroups.
-                if (amountGroups == vegas.Project.TrackGroups.Count) { wantsAllSelectedTracks = true; }
+                if (selectedGroupIndex == vegas.Project.TrackGroups.Count) { wantsAllSelectedTracks = true; }
 
                 if (Global.Debug) { MessageBox.Show("set parsedValues, getting selected tracks"); }
 
@@ -83,9 +82,9 @@ namespace ZalvaRa
                 }
                 else
                 {
-                    // amountGroups must be a valid TrackGroups index here, or the indexer throws
+                    // selectedGroupIndex must be a valid TrackGroups index here, or the indexer throws
                     // and the outer catch shows the error.
-                    TrackGroup selectedTrackGroup = vegas.Project.TrackGroups[amountGroups];
+                    TrackGroup selectedTrackGroup = vegas.Project.TrackGroups[selectedGroupIndex];
                     foreach (Track singleTrack in selectedTrackGroup)
                     {
                         if (!singleTrack.IsVideo()) { continue; }
@@ -155,7 +154,7 @@ namespace ZalvaRa
 
                 Random random = new Random();
                 int current_index = 0;
-                int copyTracksCounter = 0;
+                int pickedListIndex = 0;
 
                 if (Global.Debug) { MessageBox.Show("Got Timecodes, starting assignment"); }
 
@@ -191,8 +190,8 @@ namespace ZalvaRa
                         // targets might get 2,0,1 and then 1,2,0.
                         if (randomizeOrder)
                         {
-                            copyTracksCounter = random.Next(indexList.Count);
-                            current_index = indexList[copyTracksCounter];
+                            pickedListIndex = random.Next(indexList.Count);
+                            current_index = indexList[pickedListIndex];
 
                             //If there was just 1 left, start over
                             if (indexList.Count == 1)
@@ -204,7 +203,7 @@ namespace ZalvaRa
                             }
                             else
                             {
-                                indexList.RemoveAt(copyTracksCounter);
+                                indexList.RemoveAt(pickedListIndex);
                             }
                         }
                         else
@@ -226,7 +225,7 @@ namespace ZalvaRa
                     // and end.
                     Object[] timeCodes = GetTargetTimecodes(cutMode, targetMarkerIndex, targetRegionIndex);
 
-                    CopyVideoEvents(videoTrack, trackWithSelectedVideos, current_index, (timeCodes)[0] as Timecode, (timeCodes)[1] as Timecode);
+                    CopyVideoEvents(videoTrack, trackWithSelectedVideos, current_index, timeCodes[0] as Timecode, timeCodes[1] as Timecode);
                     targetNumber++;
                 }
                 // The selection captured at the start is applied again after the copies are made.
@@ -330,12 +329,12 @@ namespace ZalvaRa
                     // visited valid.
                     for (int i = singleTrack.Events.Count - 1; i >= 0; i--)
                     {
-                        VideoEvent event_current_copy = singleTrack.Events[i] as VideoEvent;
-                        bool isNotSelected = !selectedMedia.Contains(event_current_copy.ActiveTake.Media);
+                        VideoEvent videoEvent = singleTrack.Events[i] as VideoEvent;
+                        bool isNotSelected = !selectedMedia.Contains(videoEvent.ActiveTake.Media);
                         // Without wantsWholeTrack, only events that start exactly where
                         // event_current starts are removed.
-                        bool continueBool = wantsWholeTrack || (singleTrack.Events[i].Start == event_current.Start);
-                        if (isNotSelected && continueBool)
+                        bool isTargetEvent = wantsWholeTrack || (singleTrack.Events[i].Start == event_current.Start);
+                        if (isNotSelected && isTargetEvent)
                         {
                             singleTrack.Events.RemoveAt(i);
                         }
@@ -361,12 +360,10 @@ namespace ZalvaRa
             List<VideoEvent> startEvents = Global.GetSelectedVideoEvents();
 
             Media mediaOfEvent;
-            Track startTrack;
             // GetEffectBlackList edits allEffects in place, so the caller's list loses the
             // selected effects.
             List<string> blackList = GetEffectBlackList(allEffects, selectedEffects);
 
-            startTrack = current_event.Track as VideoTrack;
             mediaOfEvent = current_event.ActiveTake.Media;
 
             foreach (Track singleTrack in vegas.Project.Tracks)
@@ -382,16 +379,16 @@ namespace ZalvaRa
                     {
                         switch (copyMode)
                         {
-                            case CopyMode.AddToExistingChain: //ADD
+                            case CopyMode.Add: //ADD
                                 CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, selectedEffects);
                                 break;
-                            case CopyMode.AddReplaceLastEffectInEachChain: // UPDATE
+                            case CopyMode.Update: // UPDATE
                                 // Update removes only the unselected effects and keeps AMT_
                                 // presets, then copies the source's unselected effects but no AMT_.
                                 RemoveEffectsFromVideoEvent(event_video, blackList, true);
                                 CopyEffectsFromVideoEvent(current_event, event_video, isSeeked_Event, false, blackList);
                                 break;
-                            case CopyMode.ReplaceEffectChain: // REPLACE
+                            case CopyMode.Replace: // REPLACE
                                 // Replace removes every effect not on the selected list, except
                                 // AMT_ presets, before copying the unselected ones.
                                 RemoveEffectsFromVideoEvent(event_video, true, selectedEffects);
@@ -415,7 +412,6 @@ namespace ZalvaRa
         public static void MakeIntoExtendedDisplay1()
         {
             Vegas vegas = Global.Vegas;
-            int[] settings = Global.ProjectSettings;
             List<VideoEvent> startEvents = GetSelectedVideoEvents();
 
             if (startEvents.Count == 0)
@@ -480,7 +476,6 @@ namespace ZalvaRa
         public static void MakeIntoExtendedDisplay2()
         {
             Vegas vegas = Global.Vegas;
-            int[] settings = Global.ProjectSettings;
             List<VideoEvent> startEvents = GetSelectedVideoEvents();
 
             while (startEvents.Count != 0)
@@ -575,10 +570,7 @@ namespace ZalvaRa
 
         public static void CopyVideoEvents(VideoTrack track, List<VideoList> trackWithSelectedVideos, int current_index, Timecode startTimecode, Timecode endTimecode)
         {
-            Vegas vegas = Global.Vegas;
-            int[] settings = Global.ProjectSettings;
-
-            VideoEvent Test_Event;
+            VideoEvent copiedEvent;
 
             // A track without a factor value converts to 0 and is passed on to GetScaleVertex
             // unchanged.
@@ -595,33 +587,33 @@ namespace ZalvaRa
                 videoStream = event_single.ActiveTake.MediaStream as VideoStream;
                 // This is the stream's pixel ratio. For example, 1920 by 1080 gives about 1.78,
                 // which sizes the scale vertex for this factor.
-                aspectRatio = (double)videoStream.Width / (double)videoStream.Height;
+                aspectRatio = (double)videoStream.Width / videoStream.Height;
                 scaleVertex = Global.GetScaleVertex(factor, aspectRatio);
-                Test_Event = event_single.Copy(track, event_single.Start) as VideoEvent;
+                copiedEvent = event_single.Copy(track, event_single.Start) as VideoEvent;
    
                 // The keyframe type is set before scaling, so the first keyframe is smooth on
                 // every copy.
-                Test_Event.VideoMotion.Keyframes[0].Type = VideoKeyframeType.Smooth;
-                Test_Event.VideoMotion.Keyframes[0].ScaleBy(scaleVertex);
+                copiedEvent.VideoMotion.Keyframes[0].Type = VideoKeyframeType.Smooth;
+                copiedEvent.VideoMotion.Keyframes[0].ScaleBy(scaleVertex);
 
                 // If the span begins inside the event, the copy's start moves forward, and OFX
                 // keyframes are shifted by the same distance so they stay on the same frames.
                 if (startTimecode >= event_single.Start) {
-                    Test_Event.Start = startTimecode;
-                    Global.AdjustOFXKeyframesAfterVideoEventStartMovedForwards(Test_Event, Test_Event.Start - event_single.Start);
+                    copiedEvent.Start = startTimecode;
+                    Global.AdjustOFXKeyframesAfterVideoEventStartMovedForwards(copiedEvent, copiedEvent.Start - event_single.Start);
                 }
                 // The end is limited to whichever comes first: the span end or the source event's
                 // end.
-                Test_Event.End = endTimecode > event_single.End ? event_single.End : endTimecode;
+                copiedEvent.End = endTimecode > event_single.End ? event_single.End : endTimecode;
                 // The take offset moves by the same amount as the start, so the picture does not
                 // slide. For example, a source at 10 s with offset 1 s and a span starting at 12 s
                 // gives a start of 12 s and an offset of 3 s.
-                Test_Event.ActiveTake.Offset = event_single.ActiveTake.Offset + (Test_Event.Start - event_single.Start);
+                copiedEvent.ActiveTake.Offset = event_single.ActiveTake.Offset + (copiedEvent.Start - event_single.Start);
 
                 // A failure while copying track effects is reported for this event only, and the
                 // loop goes on to the next one.
                 try {
-                    Global.CopyEffectsFromTrackInfo(Test_Event);
+                    Global.CopyEffectsFromTrackInfo(copiedEvent);
                 }
                 catch (Exception e)
                 {
@@ -789,55 +781,49 @@ namespace ZalvaRa
         {
             Vegas vegas = Global.Vegas;
 
-            Timecode StartTimecode;
+            Timecode startTimecode;
             Timecode endTimecode;
             switch (cutMode)
             {
-                case (CutMode.Marker):
-                    StartTimecode = vegas.Project.Markers[markerIndex].Position;
+                case CutMode.Marker:
+                    startTimecode = vegas.Project.Markers[markerIndex].Position;
                     // This needs the marker after markerIndex to exist, which the cursor check in
                     // Run is meant to ensure.
                     endTimecode = vegas.Project.Markers[markerIndex + 1].Position;
                     break;
-                case (CutMode.Region):
-                    StartTimecode = vegas.Project.Regions[regionIndex].Position;
+                case CutMode.Region:
+                    startTimecode = vegas.Project.Regions[regionIndex].Position;
                     endTimecode = vegas.Project.Regions[regionIndex].End;
                     break;
-                case (CutMode.Selection):
-                    StartTimecode = vegas.Transport.LoopRegionStart;
+                case CutMode.Selection:
+                    startTimecode = vegas.Transport.LoopRegionStart;
                     // The loop region is stored as a start and a length, so the end is their sum.
                     endTimecode = vegas.Transport.LoopRegionStart + vegas.Transport.LoopRegionLength;
                     break;
                 default:
                     MessageBox.Show("This should not happen. Reached end of CutMode switch in CopyVideoEvents");
-                    StartTimecode = new Timecode();
+                    startTimecode = new Timecode();
                     endTimecode = new Timecode();
                     break;
             }
             // The two timecodes are returned boxed, and callers cast them back with "as Timecode".
-            object[] retacy = new object[2];
-            retacy[0] = StartTimecode;
-            retacy[1] = endTimecode;
-            return retacy;
+            object[] timecodes = new object[2];
+            timecodes[0] = startTimecode;
+            timecodes[1] = endTimecode;
+            return timecodes;
         }
 
         public enum CutMode
         {
             Marker,
             Region,
-            Selection,
-            MARKER = Marker,
-            REGION = Region,
-            SELECTION = Selection
+            Selection
         }
         public enum CopyMode
         {
             Add,
             Update,
-            Replace,
-            AddToExistingChain = Add,
-            AddReplaceLastEffectInEachChain = Update,
-            ReplaceEffectChain = Replace
+            Replace
         }
         public static void ScaleVideoForExtendedDisplay(VideoEvent videoEvent, VideoEvent current_event, int index)
         {
