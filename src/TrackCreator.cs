@@ -133,7 +133,7 @@ namespace ZalvaRa
                     if ((slots[0] != 0) | (slots[1] != 0))
                     {
                         int[] secondaryDivider = new int[2];
-                        List<VideoTrack> Tracks = GetListFromTrackGroup(trackGroup);
+                        List<VideoTrack> tracks = GetListFromTrackGroup(trackGroup);
                         // Doubling the dividers halves the cell scale used by MoveTracks, so each
                         // slot step moves half a cell. With 1920 and a divider of 4, the step
                         // drops from 480 to 240.
@@ -149,7 +149,7 @@ namespace ZalvaRa
                         }
                         if (Global.Debug) { MessageBox.Show("Dividers are: " + secondaryDivider[0] + " and " + secondaryDivider[1]); }
                         double[] scale = GetScale(projectSettingsForSubtitles, secondaryDivider, pattern);
-                        MoveTracks(scale, pattern, Tracks, slots);
+                        MoveTracks(scale, pattern, tracks, slots);
                     }
                 }
                 // The grid flags are independent. Each one that is set adds its own group, so up
@@ -186,15 +186,12 @@ namespace ZalvaRa
                 MessageBox.Show("Catcher caught an Error. \n \nPlease inform me at: support@contact.example \n\n" + ex.Message);
             }
         }
-// CreateTracks performs the resoltuion to event conversion for one kind of track, does the maths concerning resolution, grouping, track alignment etc.
+// CreateTracks performs the resolution to event conversion for one kind of track, does the maths concerning resolution, grouping, track alignment etc.
         public static TrackGroup CreateTracks(Vegas myVegas, int[] projectSettings, int[] divider, int border, int spaceForSubtitles, Pattern pattern, Corner corner, bool wantsSolidBorder)
         {
             if (Global.Debug) { MessageBox.Show("Entered CreateTracks"); }
 
-            // The shifter is worked out here, but the positions come from GetPositions, which
-            // computes its own shifter.
             int grouping = GetGrouping(pattern);
-            int[] shifter = GetGroupingShifter(divider, grouping);
             int[] projectSettingsForSubtitles = new int[2];
             projectSettingsForSubtitles[0] = projectSettings[0];
             projectSettingsForSubtitles[1] = projectSettings[1] - spaceForSubtitles;
@@ -205,15 +202,15 @@ namespace ZalvaRa
             // 480 × 2 = 960.
             foreach (int div in divider)
             {
-                if (div < grouping) { scale[i] = ((double)projectSettingsForSubtitles[i] / (double)div); }
-                else { scale[i] = ((double)projectSettingsForSubtitles[i] / (double)div) * grouping; }
+                if (div < grouping) { scale[i] = ((double)projectSettingsForSubtitles[i] / div); }
+                else { scale[i] = ((double)projectSettingsForSubtitles[i] / div) * grouping; }
                 i++;
             }
 
-            double[] scaleGrouped = new double[2];
+            double[] scaleGrouped;
             // The project aspect, for example 1920 / 1080 ≈ 1.778. It decides which keyframe side
             // is set directly and which one is derived.
-            double aspectSettings = ((double)projectSettings[0] / (double)projectSettings[1]);
+            double aspectSettings = ((double)projectSettings[0] / projectSettings[1]);
             double aspectPositions = aspectSettings * divider[1] / divider[0];
             if (Global.Debug) { MessageBox.Show("Getting ScaleGroup and Size"); }
             scale = GetScaleGroup(scale, pattern);
@@ -224,11 +221,8 @@ namespace ZalvaRa
             // An existing colour media of this pattern's colour is reused. A new one is generated
             // only when the lookup returns null.
             Media colorMedia = Global.GetColorMedia(colorName) ?? Global.GenerateColor(divider, pattern);
-            double[][] positions = new double[2][];
-            positions[0] = new double[divider[0]];
-            positions[1] = new double[divider[1]];
             if (Global.Debug) { MessageBox.Show("Entering GetPositions"); }
-            positions = GetPositions(projectSettingsForSubtitles, divider, pattern);
+            double[][] positions = GetPositions(projectSettingsForSubtitles, divider, pattern);
             if (Global.Debug) { MessageBox.Show("Got Positions. Amount X:" + positions[0].Length + " and amount Y:" + positions[1].Length); }
             string indexBase = pattern.ToString();
             if (Global.Debug) { MessageBox.Show("Got group name"); }
@@ -238,15 +232,15 @@ namespace ZalvaRa
             // rounding presets below depend on them.
             PlugInNode maskingFX = myVegas.VideoFX.FindChildByUniqueID("{Svfx:com.vegascreativesoftware:bzmasking}");
             PlugInNode softContrastFX = myVegas.VideoFX.FindChildByName("VEGAS Soft Contrast");
-            string name = "empty";
-            VideoTrack track = new VideoTrack();
-            VideoEvent trackEvent = new VideoEvent();
+            string name;
+            VideoTrack track;
+            VideoEvent trackEvent;
             int ui_index = 1;
             int track_count = 0;
             // TriangleGrid stacks four tracks on every cell, one for each triangle mask (top,
             // right, bottom, left). All other patterns make one track per cell.
             int quantity = (pattern == Pattern.TriangleGrid) ? 4 : 1;
-            double[] coordinationGlow = new double[2];
+            double[] glowSize = new double[2];
             if (Global.Debug) { MessageBox.Show("Entering Loop"); }
             // The bus track goes in at index 0, so the tile tracks are then inserted from index 1
             // downward in creation order.
@@ -255,17 +249,17 @@ namespace ZalvaRa
             Global.SaveInfoToBussTrack(busTrack);
             // The loop bounds come from the position arrays and not the dividers, because diamond,
             // brick and triangle patterns produce more or fewer positions than cells.
-            int X_maxires = positions[0].Length;
-            int Y_maxires = positions[1].Length;
-            for (int rows = 0; rows < Y_maxires; rows++)
+            int columnCount = positions[0].Length;
+            int rowCount = positions[1].Length;
+            for (int rows = 0; rows < rowCount; rows++)
             {
-                for (int columns = 0; columns < X_maxires; columns++)
+                for (int columns = 0; columns < columnCount; columns++)
                 {
                     bool skip = GetInterlaceSkip(rows, columns, pattern);
                     if (skip) { continue; }
                     // Checkerboard parity: 0 when the row and column are both even or both odd,
                     // otherwise 1. It chooses between the paired triangle presets.
-                    int iteration = ((rows % 2) + (columns % 2)) % 2;
+                    int parity = ((rows % 2) + (columns % 2)) % 2;
                     if (Global.Debug && rows == 0 && columns == 0)
                     { MessageBox.Show("Passed switch. Attempting to create track"); }
                     for (int quantity_count = 0; quantity_count < quantity; quantity_count++)
@@ -309,7 +303,7 @@ namespace ZalvaRa
                         track.TrackMotion.GlowKeyframes[0].Color = new VideoColor(Global.BorderColor.R, Global.BorderColor.G, Global.BorderColor.B, Global.BorderColor.A);
                         track.TrackMotion.GlowKeyframes[0].PositionX = positions[0][columns];
                         track.TrackMotion.GlowKeyframes[0].PositionY = positions[1][rows];
-                        Global.SaveInfoToTrack(track, X_maxires, Y_maxires, columns, rows, aspectSize);
+                        Global.SaveInfoToTrack(track, columnCount, rowCount, columns, rows, aspectSize);
                         // The glow box is the tile box grown by the border. On the derived axis,
                         // the border is divided by the event scale vertex so it matches the scaled
                         // media.
@@ -319,33 +313,33 @@ namespace ZalvaRa
                             {
                                 // Triangle tiles get twice the border on the glow, because their
                                 // mask cuts into the tile.
-                                coordinationGlow[0] = scaleGrouped[0] + (border * 2);
-                                coordinationGlow[1] = (scaleGrouped[0] / aspectSettings) + ((border * 2) / scaleVertex.Y);
+                                glowSize[0] = scaleGrouped[0] + (border * 2);
+                                glowSize[1] = (scaleGrouped[0] / aspectSettings) + ((border * 2) / scaleVertex.Y);
                             }
                             else
                             {
-                                coordinationGlow[0] = scaleGrouped[0] + border;
-                                coordinationGlow[1] = (scaleGrouped[0] / aspectSettings) + (border / scaleVertex.Y);
+                                glowSize[0] = scaleGrouped[0] + border;
+                                glowSize[1] = (scaleGrouped[0] / aspectSettings) + (border / scaleVertex.Y);
                             }
                         }
                         else
                         {
                             if (pattern == Pattern.TriangleGrid)
                             {
-                                coordinationGlow[0] = (scaleGrouped[1] * aspectSettings) + ((border * 2) / scaleVertex.X);
-                                coordinationGlow[1] = scaleGrouped[1] + (border * 2);
+                                glowSize[0] = (scaleGrouped[1] * aspectSettings) + ((border * 2) / scaleVertex.X);
+                                glowSize[1] = scaleGrouped[1] + (border * 2);
                             }
                             else
                             {
-                                coordinationGlow[0] = (scaleGrouped[1] * aspectSettings) + (border / scaleVertex.X);
-                                coordinationGlow[1] = scaleGrouped[1] + border;
+                                glowSize[0] = (scaleGrouped[1] * aspectSettings) + (border / scaleVertex.X);
+                                glowSize[1] = scaleGrouped[1] + border;
                             }
                         }
-                        track.TrackMotion.GlowKeyframes[0].Width = coordinationGlow[0];
-                        track.TrackMotion.GlowKeyframes[0].Height = coordinationGlow[1];
+                        track.TrackMotion.GlowKeyframes[0].Width = glowSize[0];
+                        track.TrackMotion.GlowKeyframes[0].Height = glowSize[1];
                         // The glow is built for every tile, but it is only enabled when a solid
                         // border is wanted.
-                        track.TrackMotion.GlowEnabled = wantsSolidBorder ? true : false;
+                        track.TrackMotion.GlowEnabled = wantsSolidBorder;
 
                         // Each tile event covers the first second of the timeline, starting at
                         // zero.
@@ -404,7 +398,7 @@ namespace ZalvaRa
                                 effect = trackEvent.Effects.AddEffect(maskingFX);
                                 // Even-parity cells point one way and odd-parity cells the other,
                                 // so neighbouring triangles interlock along each row.
-                                if (iteration == 0)
+                                if (parity == 0)
                                 {
                                     preset = "AMT_triangleLargeTop";
                                     effect.Preset = preset;
@@ -417,7 +411,7 @@ namespace ZalvaRa
                                 break;
                             case Pattern.TriangleColumns:
                                 effect = trackEvent.Effects.AddEffect(maskingFX);
-                                if (iteration == 0)
+                                if (parity == 0)
                                 {
                                     preset = "AMT_trianglelargeLeft";
                                     effect.Preset = preset;
@@ -492,21 +486,21 @@ namespace ZalvaRa
             DeselectAllTracks(myVegas);
             return newTrackGroup;
         }
-// Creates an array with names for the row rows. Meaning tracks arranged vertically.
+// Creates an array with names for the rows. Meaning tracks arranged vertically.
         public static string[] CreateNamingSchemeRow(int y_divider)
         {
             // For y_divider 0, none of the named branches fill the array, and an empty array is
             // returned.
             string[] indexRows = new string[y_divider];
-            char letterbox = 'A';
+            char letter = 'A';
             // More than three rows are lettered A, B, C and so on. Three, two and one rows get the
             // named labels below.
             if (y_divider > 3)
             {
                 for (int rows = 0; rows < y_divider; rows++)
                 {
-                    indexRows[rows] = Convert.ToString(letterbox);
-                    letterbox++;
+                    indexRows[rows] = Convert.ToString(letter);
+                    letter++;
                 }
             }
             else if (y_divider == 3)
@@ -527,7 +521,7 @@ namespace ZalvaRa
             else { MessageBox.Show("Error, negative value for rows."); }
             return indexRows;
         }
-// Creates an array with names for the row columns. Meaning tracks arranged horizontally.
+// Creates an array with names for the columns. Meaning tracks arranged horizontally.
         public static string[] CreateNamingSchemeColumn(int x_divider)
         {
             string[] indexColumns = new string[x_divider];
@@ -593,15 +587,15 @@ namespace ZalvaRa
                 else { track.Selected = false; }
             }
             myVegas.Project.Tracks.Add(new VideoTrack(Project.ActiveProject, 0, " - - - - - - "));
-            TrackGroup g1 = myVegas.Project.GroupSelectedTracks();
+            TrackGroup trackGroup = myVegas.Project.GroupSelectedTracks();
             // The group name starts with the raw dividers, for example "4 by 3 - Grid", even for
             // patterns whose tile count differs.
-            g1.Name = (Convert.ToString(divider[0]) + " by " + Convert.ToString(divider[1]) + " - " + indexGroup);
+            trackGroup.Name = (Convert.ToString(divider[0]) + " by " + Convert.ToString(divider[1]) + " - " + indexGroup);
             // The group is muted and collapsed, so the template tracks don't show in preview and
             // take up one row.
-            g1.Mute = true;
-            g1.CollapseTrackGroup();
-            return g1;
+            trackGroup.Mute = true;
+            trackGroup.CollapseTrackGroup();
+            return trackGroup;
         }
 // Collects the video tracks of a track group.
         public static List<VideoTrack> GetListFromTrackGroup(TrackGroup trackGroup)
@@ -732,7 +726,6 @@ namespace ZalvaRa
                     positions[1] = new double[divider[1] + 1];
                     break;
             }
-            double buffer = 0;
             switch (pattern)
             {
                 case Pattern.Grid:
@@ -746,8 +739,7 @@ namespace ZalvaRa
                     positions[0][0] = (scale[0] / 2) - (projectSettings[0] / 2) + shifter[0] * scale[0] / 2;
                     for (int positionRight = 1; positionRight < positions[0].Length; positionRight++)
                     {
-                        buffer = positions[0][positionRight - 1] + scale[0];
-                        positions[0][positionRight] = buffer;
+                        positions[0][positionRight] = positions[0][positionRight - 1] + scale[0];
                     }
                     // The first row sits half a cell below the top edge, and each following row is
                     // one cell lower. Integer division halves the project size, so an odd height
@@ -755,8 +747,7 @@ namespace ZalvaRa
                     positions[1][0] = (projectSettings[1] / 2) - (scale[1] / 2) - shifter[1] * scale[1] / 2;
                     for (int positionBottom = 1; positionBottom < positions[1].Length; positionBottom++)
                     {
-                        buffer = positions[1][positionBottom - 1] - scale[1];
-                        positions[1][positionBottom] = buffer;
+                        positions[1][positionBottom] = positions[1][positionBottom - 1] - scale[1];
                     }
                     break;
                 case Pattern.Brickwall2:
@@ -767,28 +758,24 @@ namespace ZalvaRa
                     positions[0][0] = -(projectSettings[0] / 2);
                     for (int positionRight = 1; positionRight < positions[0].Length; positionRight++)
                     {
-                        buffer = positions[0][positionRight - 1] + (scale[0] / 2);
-                        positions[0][positionRight] = buffer;
+                        positions[0][positionRight] = positions[0][positionRight - 1] + (scale[0] / 2);
                     }
                     positions[1][0] = (projectSettings[1] / 2);
                     for (int positionBottom = 1; positionBottom < positions[1].Length; positionBottom++)
                     {
-                        buffer = positions[1][positionBottom - 1] - (scale[1] / 2);
-                        positions[1][positionBottom] = buffer;
+                        positions[1][positionBottom] = positions[1][positionBottom - 1] - (scale[1] / 2);
                     }
                     break;
                 case Pattern.DiamondBorderGrid:
                     positions[0][0] = (scale[0] / 2) - (projectSettings[0] / 2);
                     for (int positionRight = 1; positionRight < positions[0].Length; positionRight++)
                     {
-                        buffer = positions[0][positionRight - 1] + (scale[0] / 2);
-                        positions[0][positionRight] = buffer;
+                        positions[0][positionRight] = positions[0][positionRight - 1] + (scale[0] / 2);
                     }
                     positions[1][0] = (projectSettings[1] / 2) - (scale[1] / 2);
                     for (int positionBottom = 1; positionBottom < positions[1].Length; positionBottom++)
                     {
-                        buffer = positions[1][positionBottom - 1] - (scale[1] / 2);
-                        positions[1][positionBottom] = buffer;
+                        positions[1][positionBottom] = positions[1][positionBottom - 1] - (scale[1] / 2);
                     }
                     break;
                 case Pattern.Brickwall:
@@ -796,28 +783,24 @@ namespace ZalvaRa
                     positions[0][0] = -(projectSettings[0] / 2);
                     for (int positionRight = 1; positionRight < positions[0].Length; positionRight++)
                     {
-                        buffer = positions[0][positionRight - 1] + (scale[0] / 2);
-                        positions[0][positionRight] = buffer;
+                        positions[0][positionRight] = positions[0][positionRight - 1] + (scale[0] / 2);
                     }
                     positions[1][0] = (projectSettings[1] / 2) - (scale[1] / 2);
                     for (int positionBottom = 1; positionBottom < positions[1].Length; positionBottom++)
                     {
-                        buffer = positions[1][positionBottom - 1] - scale[1];
-                        positions[1][positionBottom] = buffer;
+                        positions[1][positionBottom] = positions[1][positionBottom - 1] - scale[1];
                     }
                     break;
                 case Pattern.TriangleColumns:
                     positions[0][0] = (scale[0] / 2) - (projectSettings[0] / 2);
                     for (int positionRight = 1; positionRight < positions[0].Length; positionRight++)
                     {
-                        buffer = positions[0][positionRight - 1] + scale[0];
-                        positions[0][positionRight] = buffer;
+                        positions[0][positionRight] = positions[0][positionRight - 1] + scale[0];
                     }
                     positions[1][0] = (projectSettings[1] / 2);
                     for (int positionBottom = 1; positionBottom < positions[1].Length; positionBottom++)
                     {
-                        buffer = positions[1][positionBottom - 1] - (scale[1] / 2);
-                        positions[1][positionBottom] = buffer;
+                        positions[1][positionBottom] = positions[1][positionBottom - 1] - (scale[1] / 2);
                     }
                     break;
                 default:
@@ -830,8 +813,6 @@ namespace ZalvaRa
 // Calculates positions for the user-definable patterns.
         public static double[][] GetFeaturePositions(int[] projectSettings, int[] divider, Pattern pattern)
         {
-            int grouping = GetGrouping(pattern);
-            int[] shifter = GetGroupingShifter(divider, grouping);
             double[] scale = GetScale(projectSettings, divider, pattern);
             double[] size;
             double[][] positions = new double[2][];
@@ -902,8 +883,8 @@ namespace ZalvaRa
         public static double[] GetScale(int[] projectSettings, int[] divider, Pattern pattern)
         {
             double[] scale = new double[2];
-            scale[0] = (double)projectSettings[0] / (double)divider[0];
-            scale[1] = (double)projectSettings[1] / (double)divider[1];
+            scale[0] = (double)projectSettings[0] / divider[0];
+            scale[1] = (double)projectSettings[1] / divider[1];
             if ((pattern == Pattern.DiamondGrid) | (pattern == Pattern.DiamondGrid2) | (pattern == Pattern.DiamondBorderGrid) | (pattern == Pattern.TriangleGrid) | (pattern == Pattern.TriangleColumns) | (pattern == Pattern.TriangleRows))
             {
                 // Diamond and triangle tiles span two cells, so the base scale is doubled. For
@@ -917,8 +898,8 @@ namespace ZalvaRa
         public static bool GetInterlaceSkip(int rows, int columns, Pattern pattern)
         {
             // The same parity as in CreateTracks: 0 on even-sum cells, 1 on odd-sum cells.
-            int iteration = ((rows % 2) + (columns % 2)) % 2;
-            bool skip_iteration = false;
+            int parity = ((rows % 2) + (columns % 2)) % 2;
+            bool skip = false;
             switch (pattern)
             {
                 case Pattern.Brickwall:
@@ -927,12 +908,12 @@ namespace ZalvaRa
                 case Pattern.DiamondFeature:
                     // These patterns keep only even-parity cells, which makes a checkerboard on
                     // the half-cell position grid.
-                    skip_iteration = (iteration == 0) ? false : true;
+                    skip = parity != 0;
                     break;
                 case Pattern.DiamondGrid:
                     // DiamondGrid keeps the opposite parity from DiamondGrid2, so the two patterns
                     // fill each other's gaps.
-                    skip_iteration = (iteration == 1) ? false : true;
+                    skip = parity != 1;
                     break;
                 case Pattern.Brickwall2:
                     // Odd rows are always skipped. Among the kept rows, every second one swaps
@@ -941,11 +922,11 @@ namespace ZalvaRa
                     {
                         return true;
                     }
-                    iteration = ((rows / 2 % 2) + (columns % 2)) % 2;
-                    skip_iteration = (iteration == 0) ? false : true;
+                    parity = ((rows / 2 % 2) + (columns % 2)) % 2;
+                    skip = parity != 0;
                     break;
             }
-            return skip_iteration;
+            return skip;
         }
 // Based on the scale of a single track, it gives the scale of a group of multiple tracks. Accounts for triangle and diamond.
         public static double[] GetScaleGroup(double[] scaleGrouped, Pattern pattern)
@@ -1018,7 +999,7 @@ namespace ZalvaRa
 // A function to handle the space occupied by a feature, factoring in that the feature should make up at least 50% vert. and hor. Just messy arithmetic
         public static double[] GetFeatureSize(int[] divider, double[] scale)
         {
-            double[] size = new double[2];
+            double[] size;
             int[] modifier = new int[2];
             int i = 0;
             foreach (int div in divider)
@@ -1071,7 +1052,7 @@ namespace ZalvaRa
                     return ColorEnum.Black;
             }
         }
-// For future maintanance, this is broken out from the border setter in the for-loop
+// For future maintenance, this is broken out from the border setter in the for-loop
         public static void SetParentTrackShadow(VideoTrack current_track, bool wantsSolidBorder)
         {
             // Sets a hard, full-intensity glow centred on the parent track motion, in the shared
@@ -1081,7 +1062,7 @@ namespace ZalvaRa
             current_track.ParentTrackMotion.GlowKeyframes[0].Color = new VideoColor(Global.BorderColor.R, Global.BorderColor.G, Global.BorderColor.B, Global.BorderColor.A);
             current_track.ParentTrackMotion.GlowKeyframes[0].PositionX = 0;
             current_track.ParentTrackMotion.GlowKeyframes[0].PositionY = 0;
-            current_track.ParentTrackMotion.GlowEnabled = wantsSolidBorder ? true : false;
+            current_track.ParentTrackMotion.GlowEnabled = wantsSolidBorder;
         }
         /// <summary>
         /// Shifts only tracks with nesting level 1, the tile tracks, upward by half the reserved
