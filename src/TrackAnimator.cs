@@ -104,7 +104,6 @@ namespace ZalvaRa
 
             try
             {
-                // pass parameters syte AnimationMode AnimationType bool compositingMode
                 Vegas vegas = Global.Vegas;
                 Timecode cursorPosition = vegas.Transport.CursorPosition;
                 
@@ -143,14 +142,14 @@ namespace ZalvaRa
                 
                 // Only FlashBang uses a separate white FX track, so only it needs the clip
                 // preparation below.
-                bool isclipableAnimation = (animationType == AnimationType.FlashBang) ? true : false;
+                bool isClipableAnimation = animationType == AnimationType.FlashBang;
                 List<VideoTrack> workTracks = new List<VideoTrack>();
                 double fxAmp = Convert.ToDouble(animationParameters[3]);
-                int amountexTracks = 0;
+                int existingFXTrackCount = 0;
                 bool existingFXMode = false;
                 List<VideoTrack> overloadedTracks = new List<VideoTrack>();
 
-                if (isclipableAnimation)
+                if (isClipableAnimation)
                 {
                     Timecode startTime;
                     Timecode endTime;
@@ -201,15 +200,15 @@ namespace ZalvaRa
                             // whether to reuse them.
                             overloadedTracks.Add(affectedTracks[i]);
                             affectedTracks.RemoveAt(i);
-                            amountexTracks++;
+                            existingFXTrackCount++;
                         }
                     }
                     workTracks.Reverse();
 
-                    if (amountexTracks > 0)
+                    if (existingFXTrackCount > 0)
                     {
                         DialogResult existingFXToUse = MessageBox.Show(
-                            "Existing FX tracks for " + amountexTracks.ToString() + 
+                            "Existing FX tracks for " + existingFXTrackCount.ToString() + 
                                 " Videotracks are already in use. " +
                                 "FX may be comlimentary or conflicting.\n\n" + 
                                 "Use tracks anyway and proceed to add animation?",
@@ -221,10 +220,10 @@ namespace ZalvaRa
                             // After Yes the overloaded tracks are animated too, and their existing
                             // FX events are stretched to cover the new time frame.
                             existingFXMode = true;
-                            foreach(VideoTrack ovTrack in overloadedTracks)
+                            foreach(VideoTrack overloadedTrack in overloadedTracks)
                             {
                                 AdjustExistingFXEvent(
-                                    ovTrack,
+                                    overloadedTrack,
                                     startTime,
                                     endTime);
                             }
@@ -509,8 +508,7 @@ namespace ZalvaRa
             double timeOffsetGroup = 0;
             List<string> changedToTrackMotion2D = new List<string>();
             Timecode animationStart;
-            TrackMotionKeyframe animationKeyframe = new TrackMotionKeyframe();
-            TrackMotionKeyframe parentAnimationKeyframe = new TrackMotionKeyframe();
+            TrackMotionKeyframe animationKeyframe;
             foreach (VideoTrack trackToAnimate in videoTrackList)
             {
                 // The first motion keyframe holds the resting size and position; the pulse values
@@ -601,18 +599,12 @@ namespace ZalvaRa
             Direction direction = (Direction)Enum.Parse(
                 typeof(Direction), Convert.ToString(parsedValues[0]));
 
-            // parsedValues 1-3: Preset dependend doubles
-            double amplitude = Convert.ToDouble(parsedValues[1]);
+            // parsedValues 2: animation speed
             double animationSpeed = Convert.ToDouble(parsedValues[2]);
-            double movingSpeed = Convert.ToDouble(parsedValues[3]);
 
             // parsedValues 4: AnimationStyle as string
             AnimationStyle animationStyle = (AnimationStyle)Enum.Parse(
                 typeof(AnimationStyle), Convert.ToString(parsedValues[4]));
-
-            // parsedValues 5: Transition as string
-            Transition transition = (Transition)Enum.Parse(
-                typeof(Transition), Convert.ToString(parsedValues[5]));
 
             // parsedValues 6: Centerpoint as string
             Centerpoint centerpoint = (Centerpoint)Enum.Parse(
@@ -731,7 +723,6 @@ namespace ZalvaRa
             double animationSpeed,
             AnimationStyle animationStyle)
         {
-            Vegas vegas = Global.Vegas;
             int index = Global.GetIndexOfEventAtTimecode(
                 videoTrack,
                 emphasisTime);
@@ -1012,27 +1003,27 @@ namespace ZalvaRa
             Timecode endTime)
         {
             Vegas vegas = Global.Vegas;
-            VideoTrack newVideoTrack = new VideoTrack();
-            int newVideoTrackIndex = -1;
+            VideoTrack fxTrack = null;
+            int fxTrackIndex = -1;
             int baseTrackNestingLevel = videoTrack.CompositeNestingLevel;
 
             if (videoTrack.IsCompositingParent)
             {
-                VideoTrack possibleNewTrack = vegas.Project.Tracks[videoTrack.Index + 1] as VideoTrack;
+                VideoTrack possibleFXTrack = vegas.Project.Tracks[videoTrack.Index + 1] as VideoTrack;
 
-                int nestingLevelNextTrack = possibleNewTrack.CompositeNestingLevel;
+                int nestingLevelNextTrack = possibleFXTrack.CompositeNestingLevel;
 
                 // The search covers only the child tracks nested under this parent and stops at
                 // the first one marked as an FX track.
-                while (nestingLevelNextTrack > baseTrackNestingLevel && newVideoTrackIndex < 0)
+                while (nestingLevelNextTrack > baseTrackNestingLevel && fxTrackIndex < 0)
                 {
-                    if (Convert.ToBoolean(possibleNewTrack.CustomData.GetObject(Global.fxGuid)))
+                    if (Convert.ToBoolean(possibleFXTrack.CustomData.GetObject(Global.fxGuid)))
                     {
-                        newVideoTrackIndex = possibleNewTrack.Index;
-                        newVideoTrack = possibleNewTrack;
+                        fxTrackIndex = possibleFXTrack.Index;
+                        fxTrack = possibleFXTrack;
 
                         int videoEventIndex = Global.GetIndexOfFirstEventInTimeFrame(
-                            newVideoTrack,
+                            fxTrack,
                             startTime,
                             endTime);
                         if (videoEventIndex >= 0)
@@ -1046,7 +1037,7 @@ namespace ZalvaRa
                     else
                     {
                         // Non-video tracks are skipped, and the search ends with the project.
-                        int nextIndex = possibleNewTrack.Index + 1;
+                        int nextIndex = possibleFXTrack.Index + 1;
                         while (nextIndex < vegas.Project.Tracks.Count && !vegas.Project.Tracks[nextIndex].IsVideo())
                         {
                             nextIndex++;
@@ -1055,17 +1046,17 @@ namespace ZalvaRa
                         {
                             break;
                         }
-                        possibleNewTrack = vegas.Project.Tracks[nextIndex] as VideoTrack;
-                        nestingLevelNextTrack = possibleNewTrack.CompositeNestingLevel;
+                        possibleFXTrack = vegas.Project.Tracks[nextIndex] as VideoTrack;
+                        nestingLevelNextTrack = possibleFXTrack.CompositeNestingLevel;
                     }
                 }
             }
 
             // With no FX child found, the track is copied, and the copy is grouped with the base
             // track if the base is in a group and the copy is not.
-            if (newVideoTrackIndex < 0)
+            if (fxTrackIndex < 0)
             {
-                newVideoTrack = Global.CopyVideoTrack(
+                fxTrack = Global.CopyVideoTrack(
                    videoTrack,
                    false,
                    true);
@@ -1073,7 +1064,7 @@ namespace ZalvaRa
                 TrackGroup groupOfSelectedTrack = vegas.Project.GetTrackGroupOfTrack(videoTrack.Index);
                 if (groupOfSelectedTrack != null)
                 {
-                    TrackGroup groupOfNewTrack = vegas.Project.GetTrackGroupOfTrack(newVideoTrack.Index);
+                    TrackGroup groupOfNewTrack = vegas.Project.GetTrackGroupOfTrack(fxTrack.Index);
                     if (groupOfNewTrack == null)
                     {
                         // Grouping works on the current selection, so all tracks are deselected
@@ -1083,7 +1074,7 @@ namespace ZalvaRa
                             track.Selected = false;
                         }
                         videoTrack.Selected = true;
-                        newVideoTrack.Selected = true;
+                        fxTrack.Selected = true;
                         vegas.Project.GroupSelectedTracks();
                     }
                 }
@@ -1093,8 +1084,8 @@ namespace ZalvaRa
                 MessageBox.Show("CopyVideoTrack done");
             }
             // Prepare track for FX
-            newVideoTrack.CompositeNestingLevel = baseTrackNestingLevel + 1;
-            newVideoTrack.CustomData.SetObject(Global.fxGuid, true);
+            fxTrack.CompositeNestingLevel = baseTrackNestingLevel + 1;
+            fxTrack.CustomData.SetObject(Global.fxGuid, true);
             // The base track's own composite mode is reused as its parent mode, so the FX child
             // composites the same way.
             videoTrack.ParentCompositeMode = videoTrack.CompositeMode;
@@ -1102,7 +1093,7 @@ namespace ZalvaRa
             // Add Video Event
             Media colorMedia = Global.GetColorMedia("White") ?? Global.GenerateColor("White");
                        
-            VideoEvent newVideoEvent = newVideoTrack.AddVideoEvent(
+            VideoEvent newVideoEvent = fxTrack.AddVideoEvent(
                 startTime,
                 endTime - startTime);
             newVideoEvent.AddTake(colorMedia.GetVideoStreamByIndex(0));
@@ -1110,17 +1101,17 @@ namespace ZalvaRa
             // The scale factor is read from the FX track's custom data, and the white frame is
             // scaled with the project width over height ratio.
             double fxAmp = Convert.ToDouble(
-                newVideoTrack.CustomData.GetObject(Global.factorGuid));
+                fxTrack.CustomData.GetObject(Global.factorGuid));
            
             VideoMotionVertex vertex = Global.GetScaleVertex(
                 fxAmp,
-                (double)Global.ProjectSettings[0] / (double)Global.ProjectSettings[1]);
+                (double)Global.ProjectSettings[0] / Global.ProjectSettings[1]);
             newVideoEvent.VideoMotion.Keyframes[0].Type = VideoKeyframeType.Linear;
             newVideoEvent.VideoMotion.Keyframes[0].ScaleBy(vertex);
 
             Global.CopyEffectsFromTrackInfo(newVideoEvent);
 
-            return newVideoTrack.Index;
+            return fxTrack.Index;
         }
 
         /// <summary>
@@ -1134,31 +1125,31 @@ namespace ZalvaRa
             Timecode endTime)
         {
             Vegas vegas = Global.Vegas;
-            VideoTrack newVideoTrack = new VideoTrack();
+            VideoTrack fxTrack;
             int fxTrackIndex = -1;
             int baseTrackNestingLevel = videoTrack.CompositeNestingLevel;
 
             if (videoTrack.IsCompositingParent)
             {
-                VideoTrack possibleNewTrack = vegas.Project.Tracks[videoTrack.Index + 1] as VideoTrack;
+                VideoTrack possibleFXTrack = vegas.Project.Tracks[videoTrack.Index + 1] as VideoTrack;
 
-                int nestingLevelNextTrack = possibleNewTrack.CompositeNestingLevel;
+                int nestingLevelNextTrack = possibleFXTrack.CompositeNestingLevel;
 
                 while (nestingLevelNextTrack > baseTrackNestingLevel && fxTrackIndex < 0)
                 {
-                    if (Convert.ToBoolean(possibleNewTrack.CustomData.GetObject(Global.fxGuid)))
+                    if (Convert.ToBoolean(possibleFXTrack.CustomData.GetObject(Global.fxGuid)))
                     {
-                        fxTrackIndex = possibleNewTrack.Index;
-                        newVideoTrack = possibleNewTrack;
+                        fxTrackIndex = possibleFXTrack.Index;
+                        fxTrack = possibleFXTrack;
 
                         int videoEventIndex = Global.GetIndexOfFirstEventInTimeFrame(
-                            newVideoTrack,
+                            fxTrack,
                             startTime,
                             endTime);
                         
                         if (videoEventIndex >= 0)
                         {
-                            VideoEvent vEvent = newVideoTrack.Events[videoEventIndex] as VideoEvent;
+                            VideoEvent vEvent = fxTrack.Events[videoEventIndex] as VideoEvent;
                             if (startTime < vEvent.Start)
                             {
                                 // The event start is moved earlier and the length grows by the
@@ -1179,8 +1170,8 @@ namespace ZalvaRa
                     }
                     else
                     {
-                        possibleNewTrack = vegas.Project.Tracks[possibleNewTrack.Index + 1] as VideoTrack;
-                        nestingLevelNextTrack = possibleNewTrack.CompositeNestingLevel;
+                        possibleFXTrack = vegas.Project.Tracks[possibleFXTrack.Index + 1] as VideoTrack;
+                        nestingLevelNextTrack = possibleFXTrack.CompositeNestingLevel;
                     }
                 }
             }
