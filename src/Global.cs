@@ -516,7 +516,7 @@ namespace ZalvaRa
         public static List<VideoList> GetTracksWithVideos()
         {
             List<VideoList> videoListList = new List<VideoList>();
-            VideoList videoList = new VideoList();
+            VideoList videoList;
 
             Vegas vegas = Global.Vegas;
             Project project = vegas.Project;
@@ -649,10 +649,6 @@ namespace ZalvaRa
         /// </summary>
         public static int GetIndexOfEventAtTimecode(Track track, Timecode timecode)
         {
-            Vegas vegas = Global.Vegas;
-            Project project = Project.ActiveProject;
-            Timecode currentPosition = vegas.Transport.CursorPosition;
-
             int index = -1;
 
             if (track.Events.Count == 0)
@@ -727,7 +723,6 @@ namespace ZalvaRa
         public static void SelectVideoTracks(List<VideoTrack> videoTrackList)
         {
             Project project = Global.Vegas.Project;
-            List<VideoTrack> videoEventList = new List<VideoTrack>();
 
             if (project.Tracks.Count == 0)
                 return;
@@ -839,7 +834,7 @@ namespace ZalvaRa
         /// centre, Y up). The half sizes use integer division. With 1920x1080, the point (960, 540)
         /// becomes (0, 0) and (0, 0) becomes (-960, 540).
         /// </summary>
-        public static double[] ConvertVideotoTrackMotion(double[] videoPoint)
+        public static double[] ConvertVideoToTrackMotion(double[] videoPoint)
         {
             double[] trackPoint = new double[2];
 
@@ -850,7 +845,7 @@ namespace ZalvaRa
         }
 
         /// <summary>
-        /// Inverse of ConvertVideotoTrackMotion. With 1920x1080, (0, 0) maps back to (960, 540).
+        /// Inverse of ConvertVideoToTrackMotion. With 1920x1080, (0, 0) maps back to (960, 540).
         /// </summary>
         public static double[] ConvertTrackToVideoMotion(double[] trackPoint)
         {
@@ -912,8 +907,7 @@ namespace ZalvaRa
         /// </summary>
         public static VideoMotionVertex GetScaleVertexFromEvent(VideoEvent videoEvent, int[] projectSettings)
         {
-            VideoEvent tempEvent = videoEvent;
-            VideoMotionKeyframe keyframe = tempEvent.VideoMotion.Keyframes[0];
+            VideoMotionKeyframe keyframe = videoEvent.VideoMotion.Keyframes[0];
             float factorX = (keyframe.TopRight.X - keyframe.TopLeft.X) / projectSettings[0];
             float factorY = (keyframe.BottomRight.Y - keyframe.TopRight.Y) / projectSettings[1];
 
@@ -1007,20 +1001,20 @@ namespace ZalvaRa
                 relevantTracks = GetVideoTracksInCompositing(videoTrack);
             }
 
-            foreach (VideoTrack fxTrack in relevantTracks)
+            foreach (VideoTrack track in relevantTracks)
             {
-                if (compositingMode || Convert.ToBoolean(fxTrack.CustomData.GetObject(Global.threeDimTrackGuid)))
+                if (compositingMode || Convert.ToBoolean(track.CustomData.GetObject(Global.threeDimTrackGuid)))
                 {
-                    fxTrack.SetCompositeMode(CompositeMode.ThreeD, false);
+                    track.SetCompositeMode(CompositeMode.ThreeD, false);
                     // A parent also sets the mode it composites its children with, not just its
                     // own mode.
-                    if (fxTrack.IsCompositingParent)
+                    if (track.IsCompositingParent)
                     {
-                        fxTrack.SetParentCompositeMode(CompositeMode.ThreeD, false);
+                        track.SetParentCompositeMode(CompositeMode.ThreeD, false);
                     }
 
                     if (!isTrackGroup)
-                        tracksWithCompositingChanges.Add(fxTrack.Name);
+                        tracksWithCompositingChanges.Add(track.Name);
                 }
             }
 
@@ -1070,18 +1064,18 @@ namespace ZalvaRa
 
             for (int i = 0; i < relevantTracks.Count; i++)
             {
-                VideoTrack fxTrack = relevantTracks[i];
-                if (compositingMode || Convert.ToBoolean(fxTrack.CustomData.GetObject(Global.threeDimTrackGuid)))
+                VideoTrack track = relevantTracks[i];
+                if (compositingMode || Convert.ToBoolean(track.CustomData.GetObject(Global.threeDimTrackGuid)))
                 {
                     // Multi-layer, 2-Dimensional
-                    fxTrack.CompositeMode = CompositeMode.MultiLayer2D;
-                    if (fxTrack.IsCompositingParent)
+                    track.CompositeMode = CompositeMode.MultiLayer2D;
+                    if (track.IsCompositingParent)
                     {
-                        fxTrack.ParentCompositeMode = CompositeMode.MultiLayer2D;
+                        track.ParentCompositeMode = CompositeMode.MultiLayer2D;
                     }
 
                     if (!isTrackGroup)
-                        tracksWithCompositingChanges.Add(fxTrack.Name);
+                        tracksWithCompositingChanges.Add(track.Name);
                 }
             }
 

@@ -1210,7 +1210,7 @@ namespace ZalvaRa
                 foreach (VideoEvent vEvent in selectedEvents)
                 {
                     double[] tempCenterpoint = Global.GetCenterPointOfVideoMotion(vEvent.VideoMotion.Keyframes[0].Bounds);
-                    tempCenterpoint = Global.ConvertVideotoTrackMotion(tempCenterpoint);
+                    tempCenterpoint = Global.ConvertVideoToTrackMotion(tempCenterpoint);
                     centerpointsList.Add(tempCenterpoint);
                 }
                 centerPoint = Global.GetAverageCenterPoint(centerpointsList);

@@ -111,8 +111,8 @@ namespace ZalvaRa.Tests
         {
             using (Host host = new Host())
             {
-                Assert.Equal(new double[] { 0, 0 }, Global.ConvertVideotoTrackMotion(new double[] { 960, 540 }));
-                Assert.Equal(new double[] { -960, 540 }, Global.ConvertVideotoTrackMotion(new double[] { 0, 0 }));
+                Assert.Equal(new double[] { 0, 0 }, Global.ConvertVideoToTrackMotion(new double[] { 960, 540 }));
+                Assert.Equal(new double[] { -960, 540 }, Global.ConvertVideoToTrackMotion(new double[] { 0, 0 }));
                 Assert.Equal(new double[] { 1060, 340 }, Global.ConvertTrackToVideoMotion(new double[] { 100, 200 }));
 
                 VideoMotionBounds rotated = new VideoMotionBounds(new VideoMotionVertex(0, 0), new VideoMotionVertex(300, 400),
