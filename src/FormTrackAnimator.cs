@@ -32,8 +32,6 @@ namespace ZalvaRa
             this.Dock = DockStyle.Fill;
             this.BackColor = Global.BGColor();
             this.DoubleBuffered = true;
-            Font font = Global.Font();
-            Vegas vegas = Global.Vegas;
             {
                 animationTypeListBox = new ThemedListBox();
                 animationTypeListBox.Dock = DockStyle.Fill;
@@ -169,88 +167,88 @@ namespace ZalvaRa
             }
             {
                 //
-                // rb0
+                // rbStatic
                 //
-                rb0.Text = "static";
-                rb0.Name = "Static";
-                rb0.Dock = DockStyle.Fill;
-                rb0.Click += new EventHandler(this.RadioButton_Click);
+                rbStatic.Text = "static";
+                rbStatic.Name = "Static";
+                rbStatic.Dock = DockStyle.Fill;
+                rbStatic.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb1
+                // rbUp
                 //
-                rb1.Text = char.ConvertFromUtf32(11105);
-                rb1.Name = "Up";
-                rb1.Dock = DockStyle.Fill;
-                rb1.Click += new EventHandler(this.RadioButton_Click);
+                rbUp.Text = char.ConvertFromUtf32(11105);
+                rbUp.Name = "Up";
+                rbUp.Dock = DockStyle.Fill;
+                rbUp.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb2
+                // rbUpRight
                 //
-                rb2.Text = char.ConvertFromUtf32(11111);
-                rb2.Name = "UpRight";
-                rb2.Dock = DockStyle.Fill;
-                rb2.Click += new EventHandler(this.RadioButton_Click);
+                rbUpRight.Text = char.ConvertFromUtf32(11111);
+                rbUpRight.Name = "UpRight";
+                rbUpRight.Dock = DockStyle.Fill;
+                rbUpRight.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb3
+                // rbRight
                 //
-                rb3.Text = char.ConvertFromUtf32(11106);
-                rb3.Name = "Right";
-                rb3.Dock = DockStyle.Fill;
-                rb3.Click += new EventHandler(this.RadioButton_Click);
+                rbRight.Text = char.ConvertFromUtf32(11106);
+                rbRight.Name = "Right";
+                rbRight.Dock = DockStyle.Fill;
+                rbRight.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb4
+                // rbDownRight
                 //
-                rb4.Text = char.ConvertFromUtf32(11112);
-                rb4.Name = "DownRight";
-                rb4.Dock = DockStyle.Fill;
-                rb4.Click += new EventHandler(this.RadioButton_Click);
+                rbDownRight.Text = char.ConvertFromUtf32(11112);
+                rbDownRight.Name = "DownRight";
+                rbDownRight.Dock = DockStyle.Fill;
+                rbDownRight.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb5
+                // rbDown
                 //
-                rb5.Text = char.ConvertFromUtf32(11107);
-                rb5.Name = "Down";
-                rb5.Dock = DockStyle.Fill;
-                rb5.Click += new EventHandler(this.RadioButton_Click);
+                rbDown.Text = char.ConvertFromUtf32(11107);
+                rbDown.Name = "Down";
+                rbDown.Dock = DockStyle.Fill;
+                rbDown.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb6
+                // rbDownLeft
                 //
-                rb6.Text = char.ConvertFromUtf32(11113);
-                rb6.Name = "DownLeft";
-                rb6.Dock = DockStyle.Fill;
-                rb6.Click += new EventHandler(this.RadioButton_Click);
+                rbDownLeft.Text = char.ConvertFromUtf32(11113);
+                rbDownLeft.Name = "DownLeft";
+                rbDownLeft.Dock = DockStyle.Fill;
+                rbDownLeft.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb7
+                // rbLeft
                 //
-                rb7.Text = char.ConvertFromUtf32(11104);
-                rb7.Name = "Left";
-                rb7.Dock = DockStyle.Fill;
-                rb7.Click += new EventHandler(this.RadioButton_Click);
+                rbLeft.Text = char.ConvertFromUtf32(11104);
+                rbLeft.Name = "Left";
+                rbLeft.Dock = DockStyle.Fill;
+                rbLeft.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb8
+                // rbUpLeft
                 //
-                rb8.Text = char.ConvertFromUtf32(11110);
-                rb8.Name = "UpLeft";
-                rb8.Dock = DockStyle.Fill;
-                rb8.Click += new EventHandler(this.RadioButton_Click);
+                rbUpLeft.Text = char.ConvertFromUtf32(11110);
+                rbUpLeft.Name = "UpLeft";
+                rbUpLeft.Dock = DockStyle.Fill;
+                rbUpLeft.Click += new EventHandler(this.RadioButton_Click);
                 //
-                // rb9
+                // rbCenter
                 //
-                rb9.Text = char.ConvertFromUtf32(11044);
-                rb9.Name = "Center";
-                rb9.Dock = DockStyle.Fill;
-                rb9.Click += new EventHandler(this.RadioButton_Click);
+                rbCenter.Text = char.ConvertFromUtf32(11044);
+                rbCenter.Name = "Center";
+                rbCenter.Dock = DockStyle.Fill;
+                rbCenter.Click += new EventHandler(this.RadioButton_Click);
 
-                radioButtons.Add(rb0);
-                radioButtons.Add(rb1);
-                radioButtons.Add(rb2);
-                radioButtons.Add(rb3);
-                radioButtons.Add(rb4);
-                radioButtons.Add(rb5);
-                radioButtons.Add(rb6);
-                radioButtons.Add(rb7);
-                radioButtons.Add(rb8);
-                radioButtons.Add(rb9);
+                radioButtons.Add(rbStatic);
+                radioButtons.Add(rbUp);
+                radioButtons.Add(rbUpRight);
+                radioButtons.Add(rbRight);
+                radioButtons.Add(rbDownRight);
+                radioButtons.Add(rbDown);
+                radioButtons.Add(rbDownLeft);
+                radioButtons.Add(rbLeft);
+                radioButtons.Add(rbUpLeft);
+                radioButtons.Add(rbCenter);
 
-                this.RadioButton_Click(rb9, EventArgs.Empty);
+                this.RadioButton_Click(rbCenter, EventArgs.Empty);
             }
             this.ColumnCount = 9;
             this.RowCount = 12;
@@ -359,17 +357,17 @@ namespace ZalvaRa
 
 
 
-            this.Controls.Add(rb8, 6, 11);
-            this.Controls.Add(rb1, 7, 11);
-            this.Controls.Add(rb2, 8, 11);
-            this.Controls.Add(rb7, 6, 12);
-            this.Controls.Add(rb9, 7, 12);
-            this.Controls.Add(rb3, 8, 12);
-            this.Controls.Add(rb6, 6, 13);
-            this.Controls.Add(rb5, 7, 13);
-            this.Controls.Add(rb4, 8, 13);
-            this.Controls.Add(rb0, 6, 14);
-            this.SetColumnSpan(rb0, 3);
+            this.Controls.Add(rbUpLeft, 6, 11);
+            this.Controls.Add(rbUp, 7, 11);
+            this.Controls.Add(rbUpRight, 8, 11);
+            this.Controls.Add(rbLeft, 6, 12);
+            this.Controls.Add(rbCenter, 7, 12);
+            this.Controls.Add(rbRight, 8, 12);
+            this.Controls.Add(rbDownLeft, 6, 13);
+            this.Controls.Add(rbDown, 7, 13);
+            this.Controls.Add(rbDownRight, 8, 13);
+            this.Controls.Add(rbStatic, 6, 14);
+            this.SetColumnSpan(rbStatic, 3);
             this.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
 
         }
@@ -400,7 +398,7 @@ namespace ZalvaRa
                         this.animationSpeedTrackBar.Value / 4.0,
                         this.comboAnimationStyle.SelectedIndex,
                         this.comboTransition.SelectedIndex,
-                        +this.comboCenterpoint.SelectedIndex
+                        this.comboCenterpoint.SelectedIndex
                             };
             // The mode comes from the check box text, so these strings must match the ones in
             // AnimationModeCheckBox_Click exactly. Checked covers both marker modes and unchecked
@@ -557,8 +555,7 @@ namespace ZalvaRa
         /// </summary>
         public VideoMotionVertex getScaleVertexFromEvent(VideoEvent videoEvent, int[] projectSettings)
         {
-            VideoEvent eventToUse = videoEvent;
-            VideoMotionKeyframe videoMotionKeyframe = eventToUse.VideoMotion.Keyframes[0];
+            VideoMotionKeyframe videoMotionKeyframe = videoEvent.VideoMotion.Keyframes[0];
 
             float newScaleX = (float)((videoMotionKeyframe.TopRight.X - videoMotionKeyframe.TopLeft.X) / projectSettings[0]);
             float newScaleY = (float)((videoMotionKeyframe.BottomRight.Y - videoMotionKeyframe.TopRight.Y) / projectSettings[1]);
@@ -594,7 +591,7 @@ namespace ZalvaRa
         #endregion
 
         /// <summary>
-        /// The constructor replaces this default, because its call with rb9 sets FromCenter.
+        /// The constructor replaces this default, because its call with rbCenter sets FromCenter.
         /// </summary>
         ListBox animationTypeListBox;
         TrackAnimator.Direction direction = TrackAnimator.Direction.None;
@@ -637,15 +634,15 @@ namespace ZalvaRa
         Label sectionLabelAdvanced = new ThemedSectionLabel();
         Label sectionLabelDelete = new ThemedSectionLabel();
 
-        RadioButton rb0 = new ThemedButtonRadioButton();
-        RadioButton rb1 = new ThemedButtonRadioButton();
-        RadioButton rb2 = new ThemedButtonRadioButton();
-        RadioButton rb3 = new ThemedButtonRadioButton();
-        RadioButton rb4 = new ThemedButtonRadioButton();
-        RadioButton rb5 = new ThemedButtonRadioButton();
-        RadioButton rb6 = new ThemedButtonRadioButton();
-        RadioButton rb7 = new ThemedButtonRadioButton();
-        RadioButton rb8 = new ThemedButtonRadioButton();
-        RadioButton rb9 = new ThemedButtonRadioButton();
+        RadioButton rbStatic = new ThemedButtonRadioButton();
+        RadioButton rbUp = new ThemedButtonRadioButton();
+        RadioButton rbUpRight = new ThemedButtonRadioButton();
+        RadioButton rbRight = new ThemedButtonRadioButton();
+        RadioButton rbDownRight = new ThemedButtonRadioButton();
+        RadioButton rbDown = new ThemedButtonRadioButton();
+        RadioButton rbDownLeft = new ThemedButtonRadioButton();
+        RadioButton rbLeft = new ThemedButtonRadioButton();
+        RadioButton rbUpLeft = new ThemedButtonRadioButton();
+        RadioButton rbCenter = new ThemedButtonRadioButton();
     }
 }

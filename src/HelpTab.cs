@@ -50,7 +50,7 @@ namespace ZalvaRa
 
 		}
 
-		// Extenal Functions
+		// External Functions
 
 		public void HandleInvoke()
 		{

@@ -54,7 +54,7 @@ namespace ZalvaRa
 			Global.Debug = chk.Checked;
 		}
 
-		// Extenal Functions
+		// External Functions
 
 		public void HandleInvoke()
 		{

@@ -13,15 +13,11 @@ namespace ZalvaRa
             InitializeComponent();
         }
 
-        /// <summary>
-        /// The second TextAlign assignment overrides the first, so text is centered.
-        /// </summary>
         private void InitializeComponent()
         {
             Font = Global.Font();
             ForeColor = Global.TextColor();
             FlatStyle = FlatStyle.Flat;
-            TextAlign = ContentAlignment.MiddleLeft;
             TabStop = false;
             BackColor = Global.UnmarkedColor();
             BorderStyle = BorderStyle.FixedSingle;

@@ -226,7 +226,6 @@ public class ZalvaRaModule : ICustomCommandModule
             separator.Location = new Point(0, bTrackCreator.Top + bTrackCreator.Height - 1);
 
             Label separator2 = new Label();
-            separator2.BorderStyle = BorderStyle.FixedSingle;
             separator2.BackColor = Global.UnmarkedColor();
             separator2.Size = new Size(2000, 20);
             separator2.Location = new Point(0, separator.Top + separator.Height);
@@ -309,7 +308,7 @@ public class ZalvaRaModule : ICustomCommandModule
             // and 480 - 40 = 440. The bottom-right anchor keeps it in that corner when the dock is
             // resized.
             logo.Location = new Point(dock.Width - 195, dock.Height - 40);
-            logo.Size = new Size(200, 40); ;
+            logo.Size = new Size(200, 40);
             logo.SizeMode = PictureBoxSizeMode.StretchImage;
             logo.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 

@@ -188,7 +188,7 @@ namespace ZalvaRa.Tests
                 foreach (int ms in new[] { 0, 1000, 2000 })
                     amount.SetValueAtTime(Timecode.FromMilliseconds(ms), ms);
                 FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
-                Host.Click(Host.Field<RadioButton>(form, "rb0"));
+                Host.Click(Host.Field<RadioButton>(form, "rbStatic"));
                 ComboBox transition = Host.Field<ComboBox>(form, "comboTransition");
 
                 // "From last (fx)" at B's start: B starts 100 earlier, its keys follow, A ends 100 later
@@ -254,7 +254,7 @@ namespace ZalvaRa.Tests
                 host.Vegas.Transport.LoopRegionStart = Timecode.FromMilliseconds(3000);
                 host.Vegas.Transport.LoopRegionLength = Timecode.FromMilliseconds(8000);
                 FormTrackAnimator form = host.TabForm<FormTrackAnimator>("Animate");
-                Host.Click(Host.Field<RadioButton>(form, "rb0"));
+                Host.Click(Host.Field<RadioButton>(form, "rbStatic"));
                 CheckBox mode = Host.Field<CheckBox>(form, "animationModeCheckBox");
 
                 Host.Click(mode);
