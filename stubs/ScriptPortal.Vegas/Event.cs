@@ -104,10 +104,6 @@ namespace ScriptPortal.Vegas
 
     public class VideoEvent : TrackEvent
     {
-        public VideoEvent() : this(new Timecode(), new Timecode())
-        {
-        }
-
         internal VideoEvent(Timecode start, Timecode length) : base(start, length)
         {
             VideoMotion = new VideoMotion(this);

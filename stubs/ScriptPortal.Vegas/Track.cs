@@ -49,10 +49,6 @@ namespace ScriptPortal.Vegas
 
     public class VideoTrack : Track
     {
-        public VideoTrack() : this(Project.ActiveProject, -1, "")
-        {
-        }
-
         /// <summary>A track to be added at index, with one motion keyframe filling the frame.</summary>
         public VideoTrack(Project project, int index, string name) : base(index, name)
         {
@@ -229,10 +225,6 @@ namespace ScriptPortal.Vegas
 
     public class TrackMotionKeyframe
     {
-        public TrackMotionKeyframe() : this(new Timecode())
-        {
-        }
-
         internal TrackMotionKeyframe(Timecode position)
         {
             Position = position;
