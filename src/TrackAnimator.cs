@@ -133,7 +133,6 @@ namespace ZalvaRa
                         "Selected Video is not in a trackgroup");
                 }
 
-                List<VideoEvent> affectedEvents = new List<VideoEvent>();
                 List<VideoTrack> affectedTracks = GetTargetTracks(animationTarget, validTracks, localSelectedVideoMedia);
 
                 // Markers animation
@@ -473,8 +472,6 @@ namespace ZalvaRa
             {
                 MessageBox.Show("Entered CreateTransitionAtTimecode");
             }
-
-            Vegas vegas = Global.Vegas;
 
             // parsedValues 0: Direction as string
             Direction direction = (Direction)Enum.Parse(

@@ -541,7 +541,6 @@ namespace ZalvaRa
         public static void FinishExtendedDisplay()
         {
             Project vegasProject = Global.Vegas.Project;
-            List<VideoTrack> extendTrackList = new List<VideoTrack>();
             // Nothing to do if there are no tracks
             if (vegasProject.Tracks.Count == 0)
             {

@@ -211,7 +211,6 @@ namespace ZalvaRa
             // The project aspect, for example 1920 / 1080 ≈ 1.778. It decides which keyframe side
             // is set directly and which one is derived.
             double aspectSettings = ((double)projectSettings[0] / projectSettings[1]);
-            double aspectPositions = aspectSettings * divider[1] / divider[0];
             if (Global.Debug) { MessageBox.Show("Getting ScaleGroup and Size"); }
             scale = GetScaleGroup(scale, pattern);
             scaleGrouped = GetSize(scale, border, divider, pattern);
