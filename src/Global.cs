@@ -429,15 +429,13 @@ namespace ZalvaRa
             {
                 // A family that ends the project, or is followed only by non-video tracks, ends
                 // at the last track.
-                if (index == Vegas.Project.Tracks.Count - 1)
-                    return index;
-                index++;
-                while (!Vegas.Project.Tracks[index].IsVideo())
+                do
                 {
                     if (index == Vegas.Project.Tracks.Count - 1)
                         return index;
                     index++;
                 }
+                while (!Vegas.Project.Tracks[index].IsVideo());
                 trackToTest = Vegas.Project.Tracks[index] as VideoTrack;
             }
 
