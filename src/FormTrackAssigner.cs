@@ -317,7 +317,7 @@ namespace ZalvaRa
                 // Reordering the combo items changes the mode.
                 TrackAssigner.CopyMode mode = i == 0 ? TrackAssigner.CopyMode.Add : i == 1 ? TrackAssigner.CopyMode.Update : TrackAssigner.CopyMode.Replace;
                 bool wholeTimeline = wholeTrackCheckBox.Checked;
-                FormForMediaCopy formMediaCopy = new FormForMediaCopy(i);
+                using FormForMediaCopy formMediaCopy = new FormForMediaCopy(i);
                 List<VideoEvent> selectedEvents = Global.GetSelectedVideoEvents();
                 // Each pass handles one media and then drops every selected event sharing it, so
                 // the dialog shows once per distinct media, not once per event.
@@ -340,7 +340,7 @@ namespace ZalvaRa
                     formMediaCopy.ShowDialog();
                     // Cancel ends the whole loop, leaving later media untouched; media already
                     // handled keep their changes because each has its own undo block.
-                    if (formMediaCopy.DialogResult == DialogResult.Cancel) { formMediaCopy.Dispose(); return; }
+                    if (formMediaCopy.DialogResult == DialogResult.Cancel) return;
 
                     List<string> selectedEffects = new List<string>();
                     List<string> allEffectNames = new List<string>();
@@ -368,7 +368,6 @@ namespace ZalvaRa
                         }
                     }
                 }
-                formMediaCopy.Dispose();
             }
             catch(Exception ex)
             {
